@@ -1,0 +1,16 @@
+using Xamarin.Forms.Xaml;
+
+namespace RensaNia.Themes
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DarkTheme : Xamarin.Forms.ResourceDictionary
+    {
+        /// <summary>
+        /// Loads the colour keys declared in the XAML; both themes define the same keys.
+        /// </summary>
+        public DarkTheme()
+        {
+            InitializeComponent();
+        }
+    }
+}

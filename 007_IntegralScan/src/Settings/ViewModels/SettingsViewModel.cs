@@ -1,0 +1,38 @@
+using IntegralScan.Settings.Models;
+using IntegralScan.ViewModels;
+using Xamarin.Forms;
+
+namespace IntegralScan.Settings.ViewModels
+{
+    /// <summary>
+    /// Binds the settings page; the shown code never writes IsOnline, so its value comes from
+    /// whoever uses this view model.
+    /// </summary>
+    public class SettingsViewModel : ViewModelBase
+    {
+        SettingModel settingsM = new SettingModel();
+        bool isOnline;
+
+        public SettingsViewModel() { }
+
+        #region Properties
+        /// <summary>
+        /// Replacing the whole model raises a change for SettingsM only, not for its inner
+        /// properties.
+        /// </summary>
+        public SettingModel SettingsM
+        {
+            get { return settingsM; }
+            set { SetProperty(ref settingsM, value); }
+        }
+
+        public bool IsOnline
+        {
+            get => isOnline;
+            set => SetProperty(ref isOnline, value);
+        }
+
+        #endregion
+
+    }
+}
