@@ -82,7 +82,7 @@ namespace BribeRa.Article.Views
             if (!DependencyService.Get<IPermission>().IsCameraAllowed())                                  // Wenn Kameraberechtigung nicht erteilt
             {
 
-                DisplayAlert(Resources.ErrorPermissionTitle, Resources.ErrorCameraText, Resources.ButtonOk);      // Benutzerinformation einblenden
+                DisplayAlert(Properties.Resources.ErrorPermissionTitle, Properties.Resources.ErrorCameraText, Properties.Resources.ButtonOk);      // Benutzerinformation einblenden
             }
             else
                 {
