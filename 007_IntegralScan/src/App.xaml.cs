@@ -128,7 +128,7 @@ namespace IntegralScan
         private void StartElementCapture()
         {
             ((MainPage)Current.MainPage).StartPage(
-                new MainPageMenuItem() { Id = 0, Title = Properties.Resources.MenuProjects, TargetType = typeof(ElementCapture.Views.ProjectListPage), Icon = Xamarin.Forms.ImageSource.FromResource(@"IntegralScan.Resources.ElementCapture.png", typeof(IntegralScan.Resources.ImageResourceExtension).GetTypeInfo().Assembly) }
+                new MainPageMenuItem() { Id = 0, Title = IntegralScan.Properties.Resources.MenuProjects, TargetType = typeof(ElementCapture.Views.ProjectListPage), Icon = Xamarin.Forms.ImageSource.FromResource(@"IntegralScan.Resources.ElementCapture.png", typeof(IntegralScan.Resources.ImageResourceExtension).GetTypeInfo().Assembly) }
                 );
         }
 

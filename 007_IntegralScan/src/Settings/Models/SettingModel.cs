@@ -1,5 +1,5 @@
 using IntegralScan.Services;
-using IntegralScan.ViewModels;
+using RensaNia.ViewModels;
 
 namespace IntegralScan.Settings.Models
 {

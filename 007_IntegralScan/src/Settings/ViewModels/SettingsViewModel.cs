@@ -1,5 +1,5 @@
 using IntegralScan.Settings.Models;
-using IntegralScan.ViewModels;
+using RensaNia.ViewModels;
 using Xamarin.Forms;
 
 namespace IntegralScan.Settings.ViewModels
