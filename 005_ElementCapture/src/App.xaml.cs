@@ -9,6 +9,7 @@ namespace ElementCapture
         /// Static and shared by every screen; defaults to zero until assigned.
         /// </summary>
         public static int AppType;
+        public static bool EnablePreviewFeatures;
 
         public App()
         {

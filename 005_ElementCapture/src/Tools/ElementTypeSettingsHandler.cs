@@ -298,10 +298,10 @@ namespace ElementCapture.Tools
                             model.HasSubNumber = etype.HasSubNumber;
                             model.HasNumber = etype.HasNumber;
                             model.ElementType = etype.Type;
-                            model.Title = Resources.ResourceManager.GetString("ElementType_" + etype.Type.ToString());
+                            model.Title = Properties.Resources.ResourceManager.GetString("ElementType_" + etype.Type.ToString());
                             // Resource keys are "ElementType_" plus the enum name, e.g. Detector
                             // -> "ElementType_Detector". A missing key gives null.
-                            model.PlaceHolderNo = etype.Type == ElementTypeEnum.Detector ? Resources.ResourceManager.GetString("ElementType_" + ElementTypeEnum.Zone.ToString()) : Resources.ResourceManager.GetString("ElementType_" + etype.Type.ToString());
+                            model.PlaceHolderNo = etype.Type == ElementTypeEnum.Detector ? Properties.Resources.ResourceManager.GetString("ElementType_" + ElementTypeEnum.Zone.ToString()) : Properties.Resources.ResourceManager.GetString("ElementType_" + etype.Type.ToString());
                             list.Add(model);
                         }
                         break;
@@ -328,7 +328,7 @@ namespace ElementCapture.Tools
             {
                 ModulFunctionSelectorModel model = new ModulFunctionSelectorModel();
                 model.ModulFunction = item.Function;
-                model.Title = Resources.ResourceManager.GetString("ModuleFunction_" + item.Function.ToString());
+                model.Title = Properties.Resources.ResourceManager.GetString("ModuleFunction_" + item.Function.ToString());
                 list.Add(model);
             }
             return list;

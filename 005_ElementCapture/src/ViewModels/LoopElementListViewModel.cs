@@ -319,7 +319,7 @@ namespace ElementCapture.ViewModels
                         elementNumber = loopElementScanned.Elements[0].FormatedNumber;
                     }
 
-                    barcodeScanner.SetTopText(string.Format(Resources.BarcodeScannerError, elementNumber, loopElementScanned.Timestamp.ToLocalTime().ToString("f")));
+                    barcodeScanner.SetTopText(string.Format(Properties.Resources.BarcodeScannerError, elementNumber, loopElementScanned.Timestamp.ToLocalTime().ToString("f")));
                     barcodeScanner.BarcodeScannerVM.IsAnalyzing = true;
 
                     if (barcodeScanner.FlashWasOn && !barcodeScanner.IsTorchOn())
@@ -336,7 +336,7 @@ namespace ElementCapture.ViewModels
             }
             else
             {
-                barcodeScanner.SetTopText(string.Format(Resources.BarcodeScannerInvalidCode));
+                barcodeScanner.SetTopText(string.Format(Properties.Resources.BarcodeScannerInvalidCode));
                 barcodeScanner.BarcodeScannerVM.IsAnalyzing = true;
                 return null;
             }
@@ -437,7 +437,7 @@ namespace ElementCapture.ViewModels
                             elementNumber = loopElement.Elements[0].FormatedNumber;
                         }
 
-                        obj.SetErrorText(string.Format(Resources.BarcodeScannerError, elementNumber, loopElement.Timestamp.ToLocalTime().ToString("f")));
+                        obj.SetErrorText(string.Format(Properties.Resources.BarcodeScannerError, elementNumber, loopElement.Timestamp.ToLocalTime().ToString("f")));
                         return;
                     }
 
@@ -461,7 +461,7 @@ namespace ElementCapture.ViewModels
                 }
                 else
                 {
-                    obj.SetErrorText(Resources.ErrorInvalidElementTitle);
+                    obj.SetErrorText(Properties.Resources.ErrorInvalidElementTitle);
                 }
 
             });

@@ -39,6 +39,8 @@ namespace ElementCapture.Views
         {
             InitializeComponent();
             loopElementListViewM.Init(Project, Navigation);
+            if (App.EnablePreviewFeatures)
+                ToolbarItems.Add(new ToolbarItem { Text = "Generate elements", Order = ToolbarItemOrder.Secondary, Command = loopElementListViewM.GenerateElementsCommand });
             loopElementListViewM.LoadItemsCommand.Execute(null);
             BindingContext = loopElementListViewM;
 
@@ -83,7 +85,7 @@ namespace ElementCapture.Views
         {
             if (!DependencyService.Get<IPermission>().IsCameraAllowed())
             {
-                DisplayAlert(Resources.ErrorPermissionTitle, Resources.ErrorCameraText, Resources.ButtonOk);
+                DisplayAlert(Properties.Resources.ErrorPermissionTitle, Properties.Resources.ErrorCameraText, Properties.Resources.ButtonOk);
                 return;
             }
             barcodeScanner = new BarcodeScannerPage();
@@ -190,7 +192,7 @@ namespace ElementCapture.Views
             if (!DependencyService.Get<IPermission>().IsExternalStorageAllowed())
             {
                 Device.BeginInvokeOnMainThread(async () =>
-                    await DisplayAlert(Resources.ErrorPermissionTitle, Resources.ErrorExternalStorageText, Resources.ButtonOk)
+                    await DisplayAlert(Properties.Resources.ErrorPermissionTitle, Properties.Resources.ErrorExternalStorageText, Properties.Resources.ButtonOk)
                 );
                 loopElementListViewM.IsBusy = false;
                 return;
@@ -249,8 +251,8 @@ namespace ElementCapture.Views
                             {
                                 await Email.ComposeAsync(new EmailMessage
                                 {
-                                    Subject = App_Name + " " + String.Format(Resources.EmailSubject, loopElementListViewM.Project.Name),
-                                    Body = String.Format(Resources.EmailMessage, loopElementListViewM.Project.Name),
+                                    Subject = App_Name + " " + String.Format(Properties.Resources.EmailSubject, loopElementListViewM.Project.Name),
+                                    Body = String.Format(Properties.Resources.EmailMessage, loopElementListViewM.Project.Name),
                                     Attachments = { new EmailAttachment(fullpath) }
                                 });
                                 Sent = true;
@@ -274,7 +276,7 @@ namespace ElementCapture.Views
                                 shareFiles.Add(new ShareFile(fullpath));
                                 await Share.RequestAsync(new ShareMultipleFilesRequest
                                 {
-                                    Title = App_Name + " " + String.Format(Resources.EmailSubject, loopElementListViewM.Project.Name),
+                                    Title = App_Name + " " + String.Format(Properties.Resources.EmailSubject, loopElementListViewM.Project.Name),
                                     Files = shareFiles
                                 }
                                 );
@@ -283,7 +285,7 @@ namespace ElementCapture.Views
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
-                                    await DisplayAlert(Resources.ErrorNoContentTitle, e.Message, Resources.ButtonOk);
+                                    await DisplayAlert(Properties.Resources.ErrorNoContentTitle, e.Message, Properties.Resources.ButtonOk);
                                 });
                             }
                         }
@@ -299,7 +301,7 @@ namespace ElementCapture.Views
             else
             {
                 Device.BeginInvokeOnMainThread(async () =>
-                   await DisplayAlert(Resources.ErrorNoContentTitle, Resources.ErrorNoContentText, Resources.ButtonOk)
+                   await DisplayAlert(Properties.Resources.ErrorNoContentTitle, Properties.Resources.ErrorNoContentText, Properties.Resources.ButtonOk)
                );
                 loopElementListViewM.IsBusy = false;
                 return;

@@ -34,7 +34,7 @@ namespace ElementCapture.Views
             LoopElementDetailsVM.LoopElement = ElementTypeSettingsHandler.AddElementListEntries(LoopElementData, !isVersion2);
 
             IsProjectChange = exists;
-            LoopElementDetailsVM.Title = IsProjectChange ? Resources.LoopElementEdit : Resources.LoopElementNew;
+            LoopElementDetailsVM.Title = IsProjectChange ? Properties.Resources.LoopElementEdit : Properties.Resources.LoopElementNew;
 
             AddSettingsData(LoopElementDetailsVM.LoopElement);
 
@@ -117,7 +117,7 @@ namespace ElementCapture.Views
                     LoopElementModel loopElementModel = await LoopElementDetailsVM.LoopDataStore.GetItemAsync(item.ElementType, item.ElementNumber, item.SubElementNumber, LoopElementDetailsVM.LoopElement.ProjectId);
                     if (loopElementModel != null && loopElementModel.Id != LoopElementDetailsVM.LoopElement.Id)
                     {
-                        uniqueErrorMessage = string.Format(Resources.WarningElementExists, loopElementModel.Serial, loopElementModel.Timestamp.ToLocalTime().ToString("f"));
+                        uniqueErrorMessage = string.Format(Properties.Resources.WarningElementExists, loopElementModel.Serial, loopElementModel.Timestamp.ToLocalTime().ToString("f"));
                         ElementUnique = false;
                     }
                 }
@@ -125,10 +125,10 @@ namespace ElementCapture.Views
                 // before uniqueness, and only the first one found is shown.
                 if (!ValidNumber)
                 {
-                    errorMessage = Resources.WarningElementNumber;
+                    errorMessage = Properties.Resources.WarningElementNumber;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        await DisplayAlert(Resources.WarningTitle, errorMessage, Resources.ButtonOk);
+                        await DisplayAlert(Properties.Resources.WarningTitle, errorMessage, Properties.Resources.ButtonOk);
                     });
                     LoopElementDetailsVM.IsBusy = false;
                     return;
@@ -136,10 +136,10 @@ namespace ElementCapture.Views
                 }
                 if (!ValidSubNumber)
                 {
-                    errorMessage = Resources.WarningSubElementNumber;
+                    errorMessage = Properties.Resources.WarningSubElementNumber;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        await DisplayAlert(Resources.WarningTitle, errorMessage, Resources.ButtonOk);
+                        await DisplayAlert(Properties.Resources.WarningTitle, errorMessage, Properties.Resources.ButtonOk);
                     });
                     LoopElementDetailsVM.IsBusy = false;
                     return;
@@ -148,7 +148,7 @@ namespace ElementCapture.Views
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        await DisplayAlert(Resources.WarningTitle, uniqueErrorMessage, Resources.ButtonOk);
+                        await DisplayAlert(Properties.Resources.WarningTitle, uniqueErrorMessage, Properties.Resources.ButtonOk);
                     });
                     LoopElementDetailsVM.IsBusy = false;
                     return;
@@ -168,10 +168,10 @@ namespace ElementCapture.Views
             }
             else
             {
-                errorMessage = Resources.ErrorInvalidElementTitle;
+                errorMessage = Properties.Resources.ErrorInvalidElementTitle;
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await DisplayAlert(Resources.WarningTitle, errorMessage, Resources.ButtonOk);
+                    await DisplayAlert(Properties.Resources.WarningTitle, errorMessage, Properties.Resources.ButtonOk);
                 });
             }
 
@@ -195,7 +195,7 @@ namespace ElementCapture.Views
             if (!SaveChanges)
             {
                 if(CheckChanges())
-                    await DisplayAlert(Resources.WarningTitle, Resources.WarningChangesDiscarded, Resources.ButtonOk);
+                    await DisplayAlert(Properties.Resources.WarningTitle, Properties.Resources.WarningChangesDiscarded, Properties.Resources.ButtonOk);
             }
             else
             {
@@ -250,7 +250,7 @@ namespace ElementCapture.Views
                 else
                     entry.Text = oldValue;
 
-                await DisplayAlert(Resources.ErrorInvalidElementTitle, string.Format(Resources.ErrorInvalidElement, minValue, maxValue), Resources.ButtonOk);
+                await DisplayAlert(Properties.Resources.ErrorInvalidElementTitle, string.Format(Properties.Resources.ErrorInvalidElement, minValue, maxValue), Properties.Resources.ButtonOk);
             }
             else if (!string.IsNullOrEmpty(newvalue))
             {
@@ -283,8 +283,8 @@ namespace ElementCapture.Views
                         // title, so duplicate titles select the first one. Dismissing the sheet
                         // may return null, which matches no entry and leaves the selection
                         // unchanged.
-                        string newSelectedType = await DisplayActionSheet(Resources.SelectElementType, Resources.ButtonCancel, null, options.ToArray());
-                        if (newSelectedType != Resources.ButtonCancel)
+                        string newSelectedType = await DisplayActionSheet(Properties.Resources.SelectElementType, Properties.Resources.ButtonCancel, null, options.ToArray());
+                        if (newSelectedType != Properties.Resources.ButtonCancel)
                         {
                             foreach (var item in data.ElementTypeSelectorList)
                             {
@@ -320,8 +320,8 @@ namespace ElementCapture.Views
                             if (!string.IsNullOrEmpty(item.Title))
                                 options.Add(item.Title);
                         }
-                        string newSelectedType = await DisplayActionSheet(Resources.SelectFunctionType, Resources.ButtonCancel, null, options.ToArray());
-                        if (newSelectedType != Resources.ButtonCancel)
+                        string newSelectedType = await DisplayActionSheet(Properties.Resources.SelectFunctionType, Properties.Resources.ButtonCancel, null, options.ToArray());
+                        if (newSelectedType != Properties.Resources.ButtonCancel)
                         {
                             foreach (var item in data.LoopElement.ModulFunctionSelectorList)
                             {

@@ -32,6 +32,7 @@ namespace ElementCapture.Views
         {
             // Store values
             App.AppType = AppType;
+            App.EnablePreviewFeatures = EnablePreviewFeatures;
 
             InitializeComponent();
 
