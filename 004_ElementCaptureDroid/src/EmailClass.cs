@@ -1,5 +1,7 @@
 using ElementCapture.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElementCapture.Droid.EmailClass))]
+
 namespace ElementCapture.Droid {
     /// <summary>
     /// Always reports that mail cannot be sent, so callers must offer another way to share.

@@ -4,6 +4,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ElementCapture.Controls.ExtendedSearchBar), typeof(ElementCapture.Droid.ExtendedSearchBarRenderer))]
+
 namespace ElementCapture.Droid {
     class ExtendedSearchBarRenderer : SearchBarRenderer {
         public ExtendedSearchBarRenderer(Context context) : base(context) {

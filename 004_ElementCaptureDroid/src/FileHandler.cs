@@ -8,8 +8,10 @@ using Xamarin.Forms.Platform.Android;
 using Plugin.CurrentActivity;
 using ElementCapture.Tools;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElementCapture.Droid.FileHandler))]
+
 namespace ElementCapture.Droid {
-    public class FileHandler : IFileHandler {
+    public class FileHandler : IFileHandler, RensaNia.Services.IFileHandler, BribeRa.Services.IFileHandler {
         private Context CurrentContext {
             get {
                 return CrossCurrentActivity.Current.Activity;

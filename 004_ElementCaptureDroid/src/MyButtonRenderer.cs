@@ -4,6 +4,8 @@ using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(ElementCapture.Controls.MyButton), typeof(ElementCapture.Droid.MyButtonRenderer))]
+
 namespace ElementCapture.Droid {
     public class MyButtonRenderer : ButtonRenderer {
         public MyButtonRenderer(Context context) : base(context) {

@@ -1,6 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ElementCapture.Controls.MyEntry), typeof(ElementCapture.Droid.MyEntryRenderer))]
+
 namespace ElementCapture.Droid {
     class MyEntryRenderer : EntryRenderer {
         public MyEntryRenderer(Android.Content.Context context) : base(context) {

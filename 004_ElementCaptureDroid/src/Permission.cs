@@ -9,8 +9,10 @@ using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using ElementCapture.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElementCapture.Droid.Permission))]
+
 namespace ElementCapture.Droid {
-    class Permission : IPermission {
+    public class Permission : IPermission, BribeRa.Services.IPermission {
         public Permission() {
 
         }
