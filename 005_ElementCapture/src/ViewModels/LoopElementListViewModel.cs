@@ -123,6 +123,7 @@ namespace ElementCapture.ViewModels
         public async Task DeleteItem(LoopElementModel item)
         {
             LoopElementList.Remove(item);
+            ListCount = LoopElementList.Count;
             await LoopDataStore.DeleteItemAsync(item.Id);
         }
 
