@@ -61,6 +61,7 @@ namespace RensaNia
         public async Task LogOut()
         {
             AuthToken = "";
+            IsAuthenticated = false;
             await auths.DoLogout();
             DoIsAuthenticatedChanged(new EventArgs());
         }
