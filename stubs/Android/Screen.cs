@@ -36,6 +36,7 @@ namespace Xamarin.Forms.Platform.Android
         static List<Page> shown = new List<Page>();
         static readonly ConditionalWeakTable<VisualElement, object> renderers = new ConditionalWeakTable<VisualElement, object>();
         static readonly Dictionary<string, bool> imageLoads = new Dictionary<string, bool>();
+        static readonly ConditionalWeakTable<StreamImageSource, object> streamLoads = new ConditionalWeakTable<StreamImageSource, object>();
         static List<Item> items = new List<Item>();
         static List<string> lines = new List<string>();
 
@@ -160,6 +161,9 @@ namespace Xamarin.Forms.Platform.Android
             {
                 var navigationPage = chain.OfType<NavigationPage>().LastOrDefault();
                 string marks = (modal ? " (modal)" : "") + (navigationPage != null && navigationPage.StackDepth > 1 ? " (back)" : "");
+                // The page's background colour (or its content's), so a theme change can be seen.
+                Color background = page.BackgroundColor.IsDefault && page is ContentPage contentPage && contentPage.Content != null ? contentPage.Content.BackgroundColor : page.BackgroundColor;
+                marks += background.IsDefault ? "" : " [background " + background.ToHex() + "]";
                 lines.Add("== " + (string.IsNullOrEmpty(page.Title) ? "(untitled)" : page.Title) + " ==" + marks);
                 var toolbar = new List<ToolbarItem>();
                 foreach (Page p in chain)
@@ -314,7 +318,9 @@ namespace Xamarin.Forms.Platform.Android
                 }
                 case Button button:
                 {
-                    Item item = Add("button " + Quote(button.Text) + Disabled(button), depth);
+                    // A button without text shows only its colour (e.g. a status box).
+                    string colour = string.IsNullOrEmpty(button.Text) && !button.BackgroundColor.IsDefault ? " (" + ColorName(button.BackgroundColor) + ")" : "";
+                    Item item = Add("button " + Quote(button.Text) + colour + Disabled(button), depth);
                     item.Text = button.Text;
                     item.Tap = () =>
                     {
@@ -369,6 +375,9 @@ namespace Xamarin.Forms.Platform.Android
                 case ProgressBar progress:
                     Add("progress " + Number(Math.Round(progress.Progress * 100)) + "%", depth);
                     return;
+                case BoxView box when !box.BackgroundColor.IsDefault:
+                    Add("box (" + ColorName(box.BackgroundColor) + ")", depth);
+                    return;
                 case ActivityIndicator indicator:
                     if (indicator.IsRunning)
                         Add("busy", depth);
@@ -419,6 +428,13 @@ namespace Xamarin.Forms.Platform.Android
             return element.IsEnabled ? "" : " (disabled)";
         }
 
+        /// <summary>The colour's name where Color has one (e.g. Green), else its hex.</summary>
+        static string ColorName(Color color)
+        {
+            return typeof(Color).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(f => f.FieldType == typeof(Color) && (Color)f.GetValue(null) == color)?.Name ?? color.ToHex();
+        }
+
         static string Number(double value)
         {
             return value.ToString("0.##", CultureInfo.InvariantCulture);
@@ -465,15 +481,22 @@ namespace Xamarin.Forms.Platform.Android
                 }
                 case StreamImageSource stream:
                 {
+                    // Read once, as the renderer does (it disposes the stream), and off the main thread, since the
+                    // source's await comes back to it.
+                    if (streamLoads.TryGetValue(stream, out object known))
+                        return (bool)known;
+                    bool read;
                     try
                     {
-                        using (Stream s = ((IStreamImageSource)stream).GetStreamAsync().Result)
-                            return s != null && s.ReadByte() >= 0;
+                        using (Stream s = Task.Run(() => ((IStreamImageSource)stream).GetStreamAsync()).Result)
+                            read = s != null && s.ReadByte() >= 0;
                     }
                     catch (Exception)
                     {
-                        return false;
+                        read = false;
                     }
+                    streamLoads.AddOrUpdate(stream, read);
+                    return read;
                 }
                 case UriImageSource uri:
                 {
