@@ -1,6 +1,7 @@
 // Stands in for the phone itself: starting the activity, the main loop over the command lines, permissions, dialogs and event lines.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Xamarin.Forms.Internals;
@@ -23,7 +24,9 @@ namespace Xamarin.Forms.Platform.Android
     public static class Phone
     {
         static readonly object output = new object();
-        static readonly HashSet<string> granted = new HashSet<string>();
+        // Granted permissions stay granted across starts, as on a phone; a fresh data folder is a fresh phone.
+        static readonly string grantsFile = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "permissions");
+        static readonly HashSet<string> granted = new HashSet<string>(File.Exists(grantsFile) ? File.ReadAllLines(grantsFile) : new string[0]);
         internal static readonly List<Dialog> Dialogs = new List<Dialog>();
         internal static Application App;
         internal static global::Android.App.Activity Activity;
@@ -72,8 +75,11 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     lock (granted)
                     {
-                        if (allow)
-                            granted.Add(permission);
+                        if (allow && granted.Add(permission))
+                        {
+                            Directory.CreateDirectory(Path.GetDirectoryName(grantsFile));
+                            File.WriteAllLines(grantsFile, granted);
+                        }
                     }
                     Event("permission", permission + (allow ? " granted" : " denied"));
                     results.Add(allow ? global::Android.Content.PM.Permission.Granted : global::Android.Content.PM.Permission.Denied);

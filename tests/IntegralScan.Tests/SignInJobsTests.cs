@@ -113,7 +113,7 @@ namespace IntegralScan.Tests
             {
                 using (var phone = new Phone(data, server))
                 {
-                    Assert.DoesNotContain(LoginPage, phone.Do("tap Allow"));
+                    Assert.DoesNotContain(LoginPage, phone.Screen);
                     Assert.Contains(Products, phone.Do("menu"));
                     phone.Quit();
                 }
@@ -121,7 +121,6 @@ namespace IntegralScan.Tests
                 Thread.Sleep(TimeSpan.FromSeconds(lifetime + 1) - issued.Elapsed);
                 using (var phone = new Phone(data, server))
                 {
-                    phone.Do("tap Allow");
                     Assert.DoesNotContain(LoginPage, phone.Do("wait"));
                     Assert.Contains(Products, phone.Do("menu"));
                     phone.Quit();

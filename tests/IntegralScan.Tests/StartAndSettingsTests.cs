@@ -60,7 +60,6 @@ namespace IntegralScan.Tests
                 // Use offline: the start opens Projects, in the light colours.
                 Assert.Contains("== Projects ==", phone.Screen);
                 Assert.Equal(light, Background(phone.Screen));
-                phone.Do("tap Allow");
                 phone.Do("menu");
                 string settings = phone.Do("tap Settings");
                 foreach (string line in new[] { "[2] switch off", "[5] switch on", "[8] switch on", "[11] switch on" })
