@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using ElementCapture.Tools;
 using Xunit;
 
@@ -69,9 +70,9 @@ namespace IntegralScan.Tests
         }
 
         [Fact]
-        public void ThreeTapsOnTheHeadingFlipPreviewFeaturesAndGenerateFillsTheProject()
+        public async Task ThreeTapsOnTheHeadingFlipPreviewFeaturesAndGenerateFillsTheProject()
         {
-            ElementTypeSettingsHandler.ReadSettingsfile().Wait();
+            await ElementTypeSettingsHandler.ReadSettingsfile();
             var modules = ElementTypeSettingsHandler.GetAllSettings().ModulList;
             int Count(ElementCapture.Models.ElementTypeSettings.ModulType m) =>
                 (m.PositionLists ?? new ElementCapture.Models.ElementTypeSettings.PositionList[0]).SelectMany(l => l.Positions ?? new ElementCapture.Models.ElementTypeSettings.Position[0]).Sum(p => p.ElementTypes?.Length ?? 0);
