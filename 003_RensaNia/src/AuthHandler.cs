@@ -79,6 +79,10 @@ namespace RensaNia
             if (LoginIsRunning) return;
 
             LoginIsRunning = true;
+            // Pages of an earlier flow are no longer on screen; only a page this flow pushes is set
+            // again, so a silent login writes to none and pops none.
+            loginPage = null;
+            tfaPage = null;
 
             // Detach first so repeated calls never attach the same handler twice to auths.
             UnsubscribeEvents();
@@ -222,7 +226,7 @@ namespace RensaNia
                     loginPage.SetIsBusy(false);
                 }
 
-                await masterPage.Navigation.PopAsync();
+                if (loginPage != null || tfaPage != null) await masterPage.Navigation.PopAsync();
 
             });
             LoginIsRunning = false;
@@ -262,8 +266,8 @@ namespace RensaNia
 
             Device.BeginInvokeOnMainThread(async () =>
             {
-                // Removes the login or two-factor page that is on top of masterPage.
-                await masterPage.Navigation.PopAsync();
+                // Removes the login or two-factor page that is on top of masterPage, if one was pushed.
+                if (loginPage != null || tfaPage != null) await masterPage.Navigation.PopAsync();
 
                 if (loginPage != null)
                 {
@@ -372,7 +376,7 @@ namespace RensaNia
             Device.BeginInvokeOnMainThread(async () =>
             {
                 // Replace the login page with the two-factor page rather than stacking them.
-                await masterPage.Navigation.PopAsync();
+                if (loginPage != null || tfaPage != null) await masterPage.Navigation.PopAsync();
 
                 tfaPage = new TwoFactorView();
                 await masterPage.Navigation.PushAsync(tfaPage);

@@ -27,6 +27,15 @@ namespace IntegralScan.Tests
             return phone.Do("wait");
         }
 
+        /// <summary>Turns on "Save login data" on the settings page, which stays open.</summary>
+        static void SaveLoginData(Phone phone)
+        {
+            phone.Do("menu");
+            string settingsPage = phone.Do("tap Settings");
+            int label = int.Parse(Regex.Match(settingsPage, "\\[(\\d+)\\] label \"Save login data\"").Groups[1].Value);
+            Assert.Contains("switch on", phone.Do("toggle " + (label + 1)));
+        }
+
         [Fact]
         public void SignIn_ClosesTheLoginPageAndShowsProducts_TheTwoFactorCodeCompletesIt_ErrorsShowTheirMessage()
         {
@@ -102,10 +111,7 @@ namespace IntegralScan.Tests
                 phone.Do("tap Allow");
                 Assert.DoesNotContain(LoginPage, SignIn(phone, "tech", "loop1234"));
                 issued = Stopwatch.StartNew();
-                phone.Do("menu");
-                string settingsPage = phone.Do("tap Settings");
-                int label = int.Parse(Regex.Match(settingsPage, "\\[(\\d+)\\] label \"Save login data\"").Groups[1].Value);
-                Assert.Contains("switch on", phone.Do("toggle " + (label + 1)));
+                SaveLoginData(phone);
                 phone.Quit();
             }
             // A new server knows none of the old sessions: only the saved token or the saved login data sign in.
@@ -125,6 +131,25 @@ namespace IntegralScan.Tests
                     Assert.Contains(Products, phone.Do("menu"));
                     phone.Quit();
                 }
+            }
+        }
+
+        [Fact]
+        public void SilentSignInThatFails_AfterASignInOnTheLoginPage_ShowsTheLoginPageAgain()
+        {
+            const int lifetime = 3;
+            var server = new Server("--TokenLifetimeSeconds=" + lifetime);
+            using (var phone = new Phone(Phone.NewData(), server))
+            {
+                phone.Do("tap Allow");
+                Assert.DoesNotContain(LoginPage, SignIn(phone, "tech", "loop1234"));
+                SaveLoginData(phone);
+                server.Dispose();
+                Thread.Sleep(TimeSpan.FromSeconds(lifetime + 1));
+                // Back on Start, the expired token cannot be renewed and the saved login data cannot sign in.
+                phone.Do("back");
+                Assert.Contains(LoginPage, phone.Do("wait"));
+                phone.Quit();
             }
         }
 

@@ -218,6 +218,7 @@ namespace RensaNia.Services
                 // unwrapped via Result.
                 if (e.InnerException != null) emsg = e.InnerException.Message;
                 authArgs2.ErrorMessage = Resources.ErrorTFA + " (" + emsg + ")";
+                s2api.Dispose();
                 DoTFAError(authArgs2);
                 return;
             }

@@ -1,12 +1,34 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Net;
+using System.Reflection;
 
 namespace RensaNia.Services
 {
   public static class CookieService
   {
+    /// <summary>
+    /// Lets the formatter make only the types that a saved cookie jar holds; any other type in the
+    /// file fails the read, which then gives no cookies.
+    /// </summary>
+    class CookieBinder : SerializationBinder
+    {
+      static readonly string[] cookieTypes = { "System.Net.CookieContainer", "System.Net.PathList", "System.Net.PathList+PathListComparer", "System.Net.CookieCollection", "System.Net.Cookie", "System.Net.CookieVariant", "System.Uri",
+        "System.Collections.Hashtable", "System.Collections.SortedList", "System.Collections.SortedList+SyncSortedList", "System.Collections.SortedList+ValueList", "System.Collections.Comparer", "System.Collections.ArrayList", "System.Globalization.CompareInfo" };
+      static readonly Assembly[] assemblies = { typeof(CookieContainer).Assembly, typeof(Hashtable).Assembly, typeof(SortedList).Assembly, typeof(Uri).Assembly };
+
+      public override Type BindToType(string assemblyName, string typeName)
+      {
+        Type type = null;
+        if (Array.IndexOf(cookieTypes, typeName) >= 0)
+          foreach (Assembly assembly in assemblies) type = type ?? assembly.GetType(typeName);
+        if (type == null) throw new SerializationException("Not a cookie type: " + typeName);
+        return type;
+      }
+    }
 
     /// <summary>
     /// Deletes and then recreates the file; a failure while writing leaves no file, which later
@@ -73,7 +95,7 @@ namespace RensaNia.Services
         using (Stream stream = File.Open(file, FileMode.Open))
         {
           Console.Out.Write("Reading cookies from disk... ");
-          BinaryFormatter formatter = new BinaryFormatter();
+          BinaryFormatter formatter = new BinaryFormatter { Binder = new CookieBinder() };
           // Prints "Done." before deserializing, so the log can show success even when the read
           // then fails.
           Console.Out.WriteLine("Done.");
@@ -93,7 +115,7 @@ namespace RensaNia.Services
         using (Stream stream = File.Open(file, FileMode.Open))
         {
           Console.Out.Write("Reading cookies from disk... ");
-          BinaryFormatter formatter = new BinaryFormatter();
+          BinaryFormatter formatter = new BinaryFormatter { Binder = new CookieBinder() };
           Console.Out.WriteLine("Done.");
           return (CookieCollection)formatter.Deserialize(stream);
         }

@@ -81,12 +81,13 @@ namespace RensaNia.Services
                 errorlog = string.Format("Fehler: Leerer Stream, Datei: {0}", fileName);
                 return false;
             }
+            FileStream output = null;
             try
             {
                 var fiDelete = new FileInfo(fileName);
                 if (fiDelete.Exists) fiDelete.Delete();
                 if (!fiDelete.Directory.Exists) fiDelete.Directory.Create();
-                var output = File.Create(fileName);
+                output = File.Create(fileName);
                 theStream.WriteTo(output);
                 output.Flush();
                 output.Close();
@@ -97,6 +98,7 @@ namespace RensaNia.Services
             }
             catch (Exception e)
             {
+                output?.Close();
                 errorlog = "Fehler: " + fileName + Environment.NewLine + e.Message;
                 retValue = false;
             }

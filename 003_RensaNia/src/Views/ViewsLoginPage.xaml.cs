@@ -46,11 +46,12 @@ namespace RensaNia.Views
             // called from the sign-in work.
             Device.BeginInvokeOnMainThread(() =>
             {
+                LoginProgressBar.AbortAnimation("Progress");
                 LoginProgressBar.Progress = 0;
-                // The bar animates linearly from empty to full over 30 seconds, so it only shows
-                // elapsed time, not real progress; reset to 0 first so each busy phase starts from
-                // empty.
-                LoginProgressBar.ProgressTo(1, 30_000, Easing.Linear);
+                // While busy, the bar animates linearly from empty to full over 30 seconds, so it only
+                // shows elapsed time, not real progress; reset to 0 first so each busy phase starts
+                // from empty.
+                if (activ) LoginProgressBar.ProgressTo(1, 30_000, Easing.Linear);
             });
         }
 
