@@ -13,7 +13,8 @@ namespace BribeRa.Services
 
     /// <summary>
     /// Blocks on the download task until it finishes. Returns the local path, or "" when the server
-    /// gives no usable file name; fileName gets the cleaned name.
+    /// gives no usable file name; fileName gets the cleaned name. Throws when the file cannot be
+    /// written.
     /// </summary>
     public string DownloadDocumentById(string id, out string fileName)
     {
@@ -33,9 +34,13 @@ namespace BribeRa.Services
       {
         string errLog;
         localFileName = DependencyService.Get<IFileHandler>().GetLocalFilePath(fileName);
-        // The copy result and error text are ignored here, so a returned path does not prove the
-        // file was written.
-        utils.CopyStreamToFile((System.IO.MemoryStream)response.Data, localFileName, DateTime.Now, out errLog);
+        // A failed copy throws with its error text, so no path to a missing or partial file is
+        // returned.
+        if (!utils.CopyStreamToFile((System.IO.MemoryStream)response.Data, localFileName, DateTime.Now, out errLog))
+        {
+          client.Dispose();
+          throw new System.IO.IOException(errLog);
+        }
       }
       client.Dispose();
 

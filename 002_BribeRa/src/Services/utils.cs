@@ -29,10 +29,13 @@ namespace BribeRa.Services
         if (!fi.Directory.Exists) fi.Directory.Create();
         
 
-        Stream outStream = System.IO.File.Create(fileName);
-        theStream.WriteTo(outStream);
-        outStream.Flush();
-        outStream.Close();
+        // The using block closes the file also when writing throws, e.g. on a full disk.
+        using (Stream outStream = System.IO.File.Create(fileName))
+        {
+          theStream.WriteTo(outStream);
+          outStream.Flush();
+          outStream.Close();
+        }
         theStream.Close();
         // Set after the stream is closed, since closing the stream writes the file and would
         // overwrite the time.

@@ -47,10 +47,14 @@ namespace BribeRa.Article.Models
         }
 
         /// <summary>
-        /// This event hides the collection's own PropertyChanged, so only handlers attached through
-        /// this type see these notifications.
+        /// Forwards to the collection's own PropertyChanged, so handlers attached through this type
+        /// and bindings, which attach through INotifyPropertyChanged, see the same notifications.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged;
+        public new event PropertyChangedEventHandler PropertyChanged
+        {
+            add { base.PropertyChanged += value; }
+            remove { base.PropertyChanged -= value; }
+        }
 
         protected bool SetProperty<T>(ref T storage, T value, [CallerMemberName] String propertyName = null)
         {
@@ -64,8 +68,7 @@ namespace BribeRa.Article.Models
 
         protected void OnPropertyChanged([CallerMemberName] String propertyName = null)
         {
-            if (PropertyChanged != null)
-                PropertyChanged.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            base.OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
         }
     }
 }

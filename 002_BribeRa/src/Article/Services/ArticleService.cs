@@ -138,8 +138,9 @@ namespace BribeRa.Article.Services
         }
 
         /// <summary>
-        /// Stores the image in ArticleImageStream and reports success only; any exception gives
-        /// false and keeps the previous stream.
+        /// Stores the image in ArticleImageStream and reports success only; a reply without an image
+        /// (e.g. 404) gives false and a null stream, any exception gives false and keeps the previous
+        /// stream.
         /// </summary>
         public Boolean ReadArticleImage(string articleId)
         {
@@ -155,7 +156,7 @@ namespace BribeRa.Article.Services
             try
             {
                 ArticleImageStream = S2Client.GetStreamAsync(strEndpoint).Result;
-                success = true;
+                success = ArticleImageStream != null;
             }
             catch (Exception)
             {

@@ -80,6 +80,10 @@ namespace BribeRa.Article.ViewModels
 
         private ArticleService articleService;
 
+        // Makes the IsBusy check and set one step, so two commands started at once on worker
+        // threads cannot both pass it.
+        private readonly object busyLock = new object();
+
         /// <summary>
         /// Runs the blocking service calls on a worker thread so the UI thread stays responsive.
         /// </summary>
@@ -92,9 +96,12 @@ namespace BribeRa.Article.ViewModels
         {
             // IsBusy guards against overlapping loads; a second call while one is running is
             // dropped, not queued.
-            if (IsBusy) return;
+            lock (busyLock)
+            {
+                if (IsBusy) return;
 
-            IsBusy = true;
+                IsBusy = true;
+            }
 
             try
             {
@@ -134,15 +141,15 @@ namespace BribeRa.Article.ViewModels
 
                     if(ArticleDetail.ArticleDetail != null)
                     {
-                        // Documents may be null in the response, which would throw here on the
-                        // main thread, outside this try block.
-                        foreach(ArticleDocumentsModel documents in ArticleDetail.ArticleDetail.Documents)
+                        // Documents may be null in the response; a missing list counts as empty, since
+                        // a throw here on the main thread would be outside this try block.
+                        foreach(ArticleDocumentsModel documents in ArticleDetail.ArticleDetail.Documents ?? new ArticleDocumentsModel[0])
                         {
                             DocumentGroup documentsGroup = new DocumentGroup();
 
                             documentsGroup.Type = documents.Type;
 
-                            foreach(ArticleDocumentModel document in documents.Documents)
+                            foreach(ArticleDocumentModel document in documents.Documents ?? new ArticleDocumentModel[0])
                             {
                                 DocumentModel newDocument = new DocumentModel();
 
@@ -165,9 +172,10 @@ namespace BribeRa.Article.ViewModels
                 // arrives.
                 if (articleService.ReadArticleImage(articleId))
                 {
-                    // The factory returns the same stream each time it is called, so a second read
-                    // starts at the stream's current position.
-                    image = ImageSource.FromStream(() => articleService.ArticleImageStream);
+                    // The factory returns a fresh stream over the same bytes each time it is called,
+                    // so a second read starts at the beginning.
+                    byte[] imageBytes = articleService.ArticleImageStream.ToArray();
+                    image = ImageSource.FromStream(() => new System.IO.MemoryStream(imageBytes));
                 }
 
                 Device.BeginInvokeOnMainThread(() =>
@@ -210,9 +218,12 @@ namespace BribeRa.Article.ViewModels
         /// </summary>
         private void StartDocumentLink(string id)
         {
-            if (IsBusy) return;
+            lock (busyLock)
+            {
+                if (IsBusy) return;
 
-            IsBusy = true;
+                IsBusy = true;
+            }
 
             try
             {
@@ -228,6 +239,13 @@ namespace BribeRa.Article.ViewModels
                 // fileName is the display name returned by the service; filePath is the local copy
                 // that gets opened.
                 filePath = downloadCenterService.DownloadDocumentById(id, out fileName);
+
+                // An empty path means no file came (e.g. the server refused the document); it is
+                // reported like any other download failure below.
+                if (string.IsNullOrEmpty(filePath))
+                {
+                    throw new System.IO.FileNotFoundException();
+                }
 
                 string mimeFileType = MimeTypes.GetMimeType(filePath);
                 
@@ -262,11 +280,22 @@ namespace BribeRa.Article.ViewModels
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Download and launch failures are swallowed without a message; IsBusy is still
-                // reset in finally.
-                return;
+                // Download failures are shown like load errors; IsBusy is still reset in finally.
+                string error = ex.Message;
+                if(ex.InnerException != null)
+                {
+                    error = ex.InnerException.Message;
+                }
+
+                if (ArticlePage != null)
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        ArticlePage.DisplayAlert(Properties.Resources.ErrorConnection, Properties.Resources.ErrorConnectionServer + " (" + error + ")", Properties.Resources.ButtonOk);
+                    });
+                }
             }
             finally
             {
@@ -287,9 +316,12 @@ namespace BribeRa.Article.ViewModels
         /// </summary>
         private void StartArticle(string id)
         {
-            if (IsBusy) return;
+            lock (busyLock)
+            {
+                if (IsBusy) return;
 
-            IsBusy = true;
+                IsBusy = true;
+            }
 
             try
             {

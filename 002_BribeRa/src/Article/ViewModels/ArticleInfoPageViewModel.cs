@@ -122,8 +122,8 @@ namespace BribeRa.Article.ViewModels
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    // Clearing happens before the null check, so a failed search empties the list,
-                    // but ListCount keeps its old value.
+                    // Clearing happens before the null check, so a search without hits or a failed
+                    // one empties the list, and ListCount follows it.
                     ArticleList.Clear();
 
                     if (articlem.ArticleData != null)
@@ -132,8 +132,8 @@ namespace BribeRa.Article.ViewModels
                         {
                             ArticleList.Add(article);
                         }
-                        ListCount = ArticleList.Count;
-                    }                    
+                    }
+                    ListCount = ArticleList.Count;
                 });
 
             }
