@@ -30,8 +30,9 @@ namespace ElementCapture
 
             try
             {
-                // Looks up the parent culture, so regional variants share one neutral translation.
-                translation = resmgr.GetString(Text, CultureInfo.CurrentCulture.Parent);
+                // The resource manager falls back from a regional culture to its neutral parent,
+                // so regional variants share one neutral translation.
+                translation = resmgr.GetString(Text, CultureInfo.CurrentCulture);
                 if (string.IsNullOrEmpty(translation))
                 {
                     translation = Text; // returns the key, which GETS DISPLAYED TO THE USER

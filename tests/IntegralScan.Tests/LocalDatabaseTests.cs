@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ElementCapture.Models;
 using ElementCapture.SQL;
 using SQLite;
@@ -136,7 +137,38 @@ namespace IntegralScan.Tests
             Assert.Null(db.GetLoopElements("", project, OrderTypeEnum.none));
             Assert.Null(db.GetLoopElement("SN-1001", project));
             Assert.Null(db.GetFirstLoopElement(ElementTypeEnum.Input, "12", "3", project));
+            Assert.False(db.SaveLoopElement(new LoopElementModel { ProjectId = project }));
             Assert.True(DbState.IsBusy);
+        }
+
+        [Fact]
+        public void CancelRaisedDuringALoad_AnswersNullAndFreesTheDatabase()
+        {
+            for (int i = 0; i < 50; i++)
+                Add(project, "E" + i, "T", 1);
+            Add(project, "A", "T", 2, (ElementTypeEnum.Input, "1", ""));
+            bool stop = false;
+            // Another thread raises and clears the cancel, as leaving the list page during a load does.
+            var leaving = new Thread(() => { while (!Volatile.Read(ref stop)) { Volatile.Write(ref DbState.Cancel, true); Volatile.Write(ref DbState.Cancel, false); } });
+            leaving.Start();
+            SpinWait.SpinUntil(() => Volatile.Read(ref DbState.Cancel));
+            try
+            {
+                // Runs until three lookups by serial have been cancelled.
+                for (int cancelled = 0; cancelled < 3; )
+                {
+                    Assert.True(db.GetLoopElements("", project, OrderTypeEnum.element)?.Count is null or 51);
+                    LoopElementModel found = db.GetLoopElement("a", project);
+                    Assert.True(found?.Serial is null or "A");
+                    cancelled += found == null ? 1 : 0;
+                    Assert.False(DbState.IsBusy);
+                }
+            }
+            finally
+            {
+                Volatile.Write(ref stop, true);
+                leaving.Join();
+            }
         }
     }
 }

@@ -75,6 +75,19 @@ namespace IntegralScan.Tests
         }
     }
 
+    public class ElementTypeSettingsLookupTests
+    {
+        [Fact]
+        public void ModuleTypeByName_PassesOverATypeWithoutName()
+        {
+            ElementTypeSettingsHandler.ReadSettingsfile().Wait();
+            Array.Find(ElementTypeSettingsHandler.GetAllSettings().ModulList, m => m.Id == "default").Name = null;
+
+            Assert.Equal("mcp535x", ElementTypeSettingsHandler.GetModulTypeSettingByName("mcp 535x").Id);
+            Assert.Null(ElementTypeSettingsHandler.GetModulTypeSettingByName("ZZ 999"));
+        }
+    }
+
     public class BarcodeCheckerTests
     {
         [Fact]

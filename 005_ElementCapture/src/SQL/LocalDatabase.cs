@@ -11,8 +11,8 @@ namespace ElementCapture.SQL
 {
     /// <summary>
     /// Wraps one SQLite connection and guards every public call with the shared DbState flags: a
-    /// call made while IsBusy is set returns null or does nothing instead of waiting, so callers
-    /// must treat null as "busy or cancelled", not "not found".
+    /// call made while IsBusy is set returns null or false or does nothing instead of waiting, so
+    /// callers must treat null as "busy or cancelled", not "not found".
     /// </summary>
     public class LocalDatabase
     {
@@ -138,14 +138,14 @@ namespace ElementCapture.SQL
         /// Saves a project to the database, INSERT or UPDATE
         /// </summary>
         /// <param name="project">ProjectModel</param>
-        public void SaveProject(ProjectModel project)
+        public bool SaveProject(ProjectModel project)
         {
-            // Unlike the reads, a save skipped because another call is running gives no sign of
-            // it, and the data-store wrapper still reports true.
+            // A save skipped because another call is running returns false, and the data-store
+            // wrapper reports that.
             if (DbState.IsBusy)
             {
                 //Other activity using 
-                return;
+                return false;
             }
 
             DbState.IsBusy = true;
@@ -155,6 +155,7 @@ namespace ElementCapture.SQL
             database.InsertOrReplace(project);
 
             DbState.IsBusy = false;
+            return true;
         }
 
         /// <summary>
@@ -177,7 +178,7 @@ namespace ElementCapture.SQL
             //Get all lementels for project
             var projectList = DoGetLoopElements("", Id, OrderTypeEnum.none);
             // The child lookup returns null when cancelled, and in that case the project row is
-            // still deleted below.
+            // kept below.
             if(projectList != null)
             {
                 foreach (var project in projectList)
@@ -193,7 +194,12 @@ namespace ElementCapture.SQL
                 }
             }
             // Children are removed first so no loop element or info row is left pointing at a
-            // deleted project.
+            // deleted project, and a cancel during them keeps the project row.
+            if (DbState.Cancel) //Person is trying to go away
+            {
+                DbState.IsBusy = false;
+                return;
+            }
             database.Delete<ProjectModel>(Id);
 
             DbState.IsBusy = false;
@@ -362,11 +368,12 @@ namespace ElementCapture.SQL
                 case OrderTypeEnum.element:
                     
                     // The first-element fields are filled in here and used as sort keys. Items
-                    // with no infos get 0 in all three and sort ahead of others.
+                    // with no infos get 0 in all three and sort ahead of others. A cancel gives
+                    // null, which is passed on.
                     list = AddFirstElementForOrder(list);
 
                     //Order by first element
-                    sortList = list.
+                    sortList = list?.
                         OrderBy(x => x.FirstElementType)
                         .ThenBy(x => x.FirstElementNumber)
                         .ThenBy(x => x.FirstSubElementNumber)
@@ -545,20 +552,20 @@ namespace ElementCapture.SQL
             DbState.IsBusy = false;
 
             // If more than one loop element in the project has this serial, only the first is
-            // returned.
-            return loopList.FirstOrDefault();
+            // returned; a cancel while the infos were added gives null.
+            return loopList?.FirstOrDefault();
         }
 
         /// <summary>
         /// Saves a Loop element
         /// </summary>
         /// <param name="project"></param>
-        public void SaveLoopElement(LoopElementModel project)
+        public bool SaveLoopElement(LoopElementModel project)
         {
             if (DbState.IsBusy)
             {
                 //Other activity using 
-                return;
+                return false;
             }
 
             DbState.IsBusy = true;
@@ -567,6 +574,7 @@ namespace ElementCapture.SQL
             database.InsertOrReplace(project);
 
             DbState.IsBusy = false;
+            return true;
         }
 
         /// <summary>
@@ -742,12 +750,12 @@ namespace ElementCapture.SQL
         /// Saves a loop element info to the database
         /// </summary>
         /// <param name="project">Loop Element Info</param>
-        public void SaveLoopElementInfo(LoopElementInfoModel project)
+        public bool SaveLoopElementInfo(LoopElementInfoModel project)
         {
             if (DbState.IsBusy)
             {
                 //Other activity using 
-                return;
+                return false;
             }
 
             DbState.IsBusy = true;
@@ -756,6 +764,7 @@ namespace ElementCapture.SQL
             database.InsertOrReplace(project);
 
             DbState.IsBusy = false;
+            return true;
         }
 
         /// <summary>

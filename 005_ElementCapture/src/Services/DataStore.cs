@@ -154,9 +154,8 @@ namespace ElementCapture.Services
 
         public async Task<bool> SaveItemAsync(LoopElementModel item)
         {
-            localDB.SaveLoopElement(item);
-            // This returns true even when the save was skipped because the database was busy.
-            return await Task.FromResult(true);
+            // This returns false when the save was skipped because the database was busy.
+            return await Task.FromResult(localDB.SaveLoopElement(item));
         }
 
         public async Task<bool> DeleteItemAsync(Guid id)
@@ -197,8 +196,7 @@ namespace ElementCapture.Services
 
         public async Task<bool> SaveItemAsync(LoopElementInfoModel item)
         {
-            localDB.SaveLoopElementInfo(item);
-            return await Task.FromResult(true);
+            return await Task.FromResult(localDB.SaveLoopElementInfo(item));
         }
 
         public async Task<bool> DeleteItemsAsync(Guid loopElementId)
@@ -222,8 +220,7 @@ namespace ElementCapture.Services
 
         public async Task<bool> SaveItemAsync(ProjectModel item)
         {
-            localDB.SaveProject(item);
-            return await Task.FromResult(true);
+            return await Task.FromResult(localDB.SaveProject(item));
         }
 
         public async Task<bool> DeleteItemAsync(Guid id)

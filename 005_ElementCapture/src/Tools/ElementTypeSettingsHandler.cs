@@ -456,8 +456,8 @@ namespace ElementCapture.Tools
 
         public static ModulType GetModulTypeSettingByName(string Name)
         {
-            // Throws if any configured entry has a null Name.
-            List<ModulType> elements = elementTypeSettings.ModulList.Where(x => x.Name.ToLower() == Name.ToLower()).ToList();
+            // A configured entry with a null Name matches no name.
+            List<ModulType> elements = elementTypeSettings.ModulList.Where(x => x.Name?.ToLower() == Name.ToLower()).ToList();
             if (elements != null && elements.Count > 0)
             {
                 return elements.FirstOrDefault();

@@ -83,8 +83,10 @@ namespace ElementCapture.ViewModels
             {
                 MessagingCenter.Unsubscribe<Views.ProjectListPage, ProjectModel>(this, "SaveProjectItem");
 
-                // While the database is busy the project is not saved, and the subscription is
-                // still gone.
+                // The subscription is already gone, so a busy database is waited for rather than
+                // the project left unsaved.
+                while (SQL.DbState.IsBusy)
+                    await Task.Delay(50);
                 if (!SQL.DbState.IsBusy)
                 {
                     var _item = item;
@@ -100,6 +102,8 @@ namespace ElementCapture.ViewModels
             {
                 MessagingCenter.Unsubscribe<Views.NewProjectPage, ProjectModel>(this, "SaveProjectItem");
 
+                while (SQL.DbState.IsBusy)
+                    await Task.Delay(50);
                 if (!SQL.DbState.IsBusy)
                 {
                     var _item = item;
@@ -128,10 +132,13 @@ namespace ElementCapture.ViewModels
                 if (!SQL.DbState.IsBusy)
                 {
                     await ProjectDataStore.DeleteItemAsync(project.Id);
-                    // The list is changed from the worker thread started by
-                    // ExecuteDeleteProjectCommand.
-                    ProjectList.Remove(project);
-                    ListCount = ProjectList.Count;
+                    // This runs on the worker thread started by ExecuteDeleteProjectCommand, so the
+                    // bound list is changed on the main thread.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        ProjectList.Remove(project);
+                        ListCount = ProjectList.Count;
+                    });
                 }
             }
             catch (Exception ex)

@@ -140,8 +140,8 @@ namespace ElementCapture.Views
 
         }
         /// <summary>
-        /// Each change disposes the running timer and starts a new one, so only the last change
-        /// within 750 ms triggers a reload.
+        /// Each change disposes the running timer and starts a new one that fires once, so only
+        /// the last change within 750 ms triggers a reload.
         /// </summary>
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -150,7 +150,7 @@ namespace ElementCapture.Views
                 // Not reached before the constructor has created timerSearch, because onInit is
                 // still true during InitializeComponent.
                 timerSearch.Dispose();
-                timerSearch = new Timer(new TimerCallback(timerSearch_tick), null, 750, 750);
+                timerSearch = new Timer(new TimerCallback(timerSearch_tick), null, 750, Timeout.Infinite);
             }
 
         }
@@ -166,8 +166,8 @@ namespace ElementCapture.Views
                 SearchBar_TextChanged(this, new TextChangedEventArgs("", ""));
                 return;
             }
-            // Disposing after the first tick makes the periodic timer fire once per settled input.
-            timerSearch.Dispose();
+            // The timer fires once, so nothing is disposed here; timerSearch may already be the
+            // timer of a newer input.
             loopElementListViewM.LoadItemsCommand.Execute(null);
 
         }

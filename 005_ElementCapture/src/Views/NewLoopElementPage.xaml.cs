@@ -26,10 +26,6 @@ namespace ElementCapture.Views
         {
             InitializeComponent();
 
-            // The XML snapshot is taken before AddElementListEntries and the settings run, so
-            // CheckChanges compares the current state with the data exactly as passed in.
-            OldData = XMLSerilizer.GetXMLString(LoopElementData);
-
             LoopElementDetailsVM.IsVersion2 = isVersion2;
             LoopElementDetailsVM.LoopElement = ElementTypeSettingsHandler.AddElementListEntries(LoopElementData, !isVersion2);
 
@@ -40,6 +36,10 @@ namespace ElementCapture.Views
 
             if (LoopElementDetailsVM.LoopElement.Elements == null)
                 LoopElementDetailsVM.LoopElement.Elements = new System.Collections.ObjectModel.ObservableCollection<LoopElementInfoModel>();
+
+            // The XML snapshot is taken after AddElementListEntries and the settings have run, so
+            // CheckChanges sees only what the user changed.
+            OldData = XMLSerilizer.GetXMLString(LoopElementData);
 
             LoopElementDetailsVM.SetFocusFirst();
             BindingContext = LoopElementDetailsVM;
@@ -180,9 +180,8 @@ namespace ElementCapture.Views
 
         private bool CheckChanges()
         {
-            // Any difference in the serialized XML counts as a change, including differences
-            // introduced by AddElementListEntries or SetElementTypeSettings rather than by the
-            // user.
+            // Any difference in the serialized XML counts as a change; the snapshot already holds
+            // what AddElementListEntries and SetElementTypeSettings set up in the constructor.
             if (XMLSerilizer.GetXMLString(LoopElementDetailsVM.LoopElement) != OldData)
             {
                 return true;

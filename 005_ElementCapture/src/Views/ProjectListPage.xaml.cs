@@ -202,9 +202,8 @@ namespace ElementCapture.Views
             {
                 timerSearch.Dispose();
                 // Each keystroke replaces the timer, so the list reloads only 750 ms after the
-                // last change. The period is also 750, so the tick disposes it to make it fire
-                // once.
-                timerSearch = new Timer(timerSearch_tick, null, 750, 750);
+                // last change. It has no period, so it fires once.
+                timerSearch = new Timer(timerSearch_tick, null, 750, Timeout.Infinite);
             }
         }
 
@@ -220,10 +219,6 @@ namespace ElementCapture.Views
                 // Call function again
                 SearchBar_TextChanged(this, new TextChangedEventArgs("", ""));
                 return;
-            }
-            else
-            {
-                timerSearch.Dispose();
             }
 
             // Read database, with applied filter. Wait until previous database call is finished.
