@@ -27,9 +27,9 @@ namespace RensaNia
             string BUFF = Text;
             try
             {
-                // The parent culture is used, so for example "de-DE" looks up the neutral "de"
-                // resources.
-                BUFF = resmgr.GetString(Text, CultureInfo.CurrentCulture.Parent);
+                // The resource manager falls back from a regional culture to its parent, so for
+                // example "de-DE" finds the neutral "de" resources.
+                BUFF = resmgr.GetString(Text, CultureInfo.CurrentCulture);
                 if (string.IsNullOrEmpty(BUFF))
                 {
                     BUFF = Text;

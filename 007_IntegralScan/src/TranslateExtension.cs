@@ -33,9 +33,9 @@ namespace IntegralScan
 
             try
             {
-                // Looks up the parent culture, so a regional culture uses its neutral-language
+                // The resource manager falls back from a regional culture to its neutral-language
                 // strings.
-                translation = resmgr.GetString(Text, CultureInfo.CurrentCulture.Parent);
+                translation = resmgr.GetString(Text, CultureInfo.CurrentCulture);
 
                 // A missing or empty translation falls back to the key itself, so the UI never
                 // shows blank text.
