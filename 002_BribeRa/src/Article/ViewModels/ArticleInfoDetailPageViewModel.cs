@@ -185,25 +185,33 @@ namespace BribeRa.Article.ViewModels
             }
             catch (Exception ex)
             {
-                string error = ex.Message;
-                // The inner exception is preferred because blocking on a task wraps the real error
-                // in an AggregateException.
-                if(ex.InnerException != null)
-                {
-                    error = ex.InnerException.Message;
-                }
-
-                if (ArticlePage != null)
-                {
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        ArticlePage.DisplayAlert(Properties.Resources.ErrorConnection, Properties.Resources.ErrorConnectionServer + " (" + error + ")", Properties.Resources.ButtonOk);
-                    });
-                }
+                ShowError(ex);
             }
             finally
             {
                 IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Shows a load or download error on the article page, if there is one.
+        /// </summary>
+        private void ShowError(Exception ex)
+        {
+            string error = ex.Message;
+            // The inner exception is preferred because blocking on a task wraps the real error
+            // in an AggregateException.
+            if(ex.InnerException != null)
+            {
+                error = ex.InnerException.Message;
+            }
+
+            if (ArticlePage != null)
+            {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    ArticlePage.DisplayAlert(Properties.Resources.ErrorConnection, Properties.Resources.ErrorConnectionServer + " (" + error + ")", Properties.Resources.ButtonOk);
+                });
             }
         }
 
@@ -283,19 +291,7 @@ namespace BribeRa.Article.ViewModels
             catch (Exception ex)
             {
                 // Download failures are shown like load errors; IsBusy is still reset in finally.
-                string error = ex.Message;
-                if(ex.InnerException != null)
-                {
-                    error = ex.InnerException.Message;
-                }
-
-                if (ArticlePage != null)
-                {
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        ArticlePage.DisplayAlert(Properties.Resources.ErrorConnection, Properties.Resources.ErrorConnectionServer + " (" + error + ")", Properties.Resources.ButtonOk);
-                    });
-                }
+                ShowError(ex);
             }
             finally
             {
