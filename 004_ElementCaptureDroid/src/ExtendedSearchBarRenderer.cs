@@ -19,12 +19,12 @@ namespace ElementCapture.Droid {
                 SearchView searchView = Control;
                 // Looks up the framework's magnifier icon by name; GetIdentifier returns 0 when
                 // the id is absent, which the check below skips.
-                int searchPlateId = searchView.Resources.GetIdentifier("android:id/search_mag_icon", null, null);
-                if(searchPlateId > 0) {
-                    ImageView mSearchPlate = (ImageView)searchView.FindViewById(searchPlateId);
+                int searchIconId = searchView.Resources.GetIdentifier("android:id/search_mag_icon", null, null);
+                if(searchIconId > 0) {
+                    ImageView searchIcon = (ImageView)searchView.FindViewById(searchIconId);
                     // SrcIn recolours the icon's visible pixels with the placeholder colour while
                     // keeping its shape.
-                    mSearchPlate.SetColorFilter(searchbar.PlaceholderColor.ToAndroid(), PorterDuff.Mode.SrcIn);
+                    searchIcon.SetColorFilter(searchbar.PlaceholderColor.ToAndroid(), PorterDuff.Mode.SrcIn);
                 }
                 // BackgroundTintList exists only from API 21, so older devices keep the default
                 // underline.
@@ -43,10 +43,10 @@ namespace ElementCapture.Droid {
                 SearchBar searchbar = (SearchBar)sender;
                 // Assumes Control is already created, since this only runs after OnElementChanged.
                 SearchView searchView = Control;
-                int searchPlateId = searchView.Resources.GetIdentifier("android:id/search_mag_icon", null, null);
-                if(searchPlateId > 0) {
-                    ImageView mSearchPlate = (ImageView)searchView.FindViewById(searchPlateId);
-                    mSearchPlate.SetColorFilter(searchbar.PlaceholderColor.ToAndroid(), PorterDuff.Mode.SrcIn);
+                int searchIconId = searchView.Resources.GetIdentifier("android:id/search_mag_icon", null, null);
+                if(searchIconId > 0) {
+                    ImageView searchIcon = (ImageView)searchView.FindViewById(searchIconId);
+                    searchIcon.SetColorFilter(searchbar.PlaceholderColor.ToAndroid(), PorterDuff.Mode.SrcIn);
                 }
                 if((int)Android.OS.Build.VERSION.SdkInt >= 21) {
                     searchView.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(searchbar.PlaceholderColor.ToAndroid());
