@@ -44,28 +44,28 @@ namespace ElementCapture.Droid {
         /// when all are granted.
         /// </summary>
         public void CheckPermissions(Android.Content.Context context) {
-            List<string> missingPes = new List<string>();
+            List<string> missingPermissions = new List<string>();
             if(ContextCompat.CheckSelfPermission(
                 Android.App.Application.Context,
                 Manifest.Permission.WriteExternalStorage) != Android.Content.PM.Permission.Granted) {
-                missingPes.Add(Manifest.Permission.WriteExternalStorage);
+                missingPermissions.Add(Manifest.Permission.WriteExternalStorage);
             }
             if(ContextCompat.CheckSelfPermission(
                 Android.App.Application.Context,
                 Manifest.Permission.Internet) != Android.Content.PM.Permission.Granted) {
-                missingPes.Add(Manifest.Permission.Internet);
+                missingPermissions.Add(Manifest.Permission.Internet);
             }
             // Camera is only checked from Marshmallow on, matching IsCameraAllowed.
             if(Build.VERSION.SdkInt >= BuildVersionCodes.M) {
                 if(ContextCompat.CheckSelfPermission(
                     Android.App.Application.Context,
                     Manifest.Permission.Camera) != Android.Content.PM.Permission.Granted) {
-                    missingPes.Add(Manifest.Permission.Camera);
+                    missingPermissions.Add(Manifest.Permission.Camera);
                 }
             }
-            if(missingPes.Count > 0) {
+            if(missingPermissions.Count > 0) {
                 // The request code 1 comes back in the activity's permission result callback.
-                ActivityCompat.RequestPermissions(context.GetActivity(), missingPes.ToArray(), 1);
+                ActivityCompat.RequestPermissions(context.GetActivity(), missingPermissions.ToArray(), 1);
             }
 
 
