@@ -19,7 +19,7 @@ namespace ElementCapture.Droid {
 
         public bool IsCameraAllowed() {
             // Before API 23 permissions are granted at install, so the camera counts as allowed.
-            if((int)Build.VERSION.SdkInt < 23) {
+            if(Build.VERSION.SdkInt < BuildVersionCodes.M) {
                 return true;
             }
             return ContextCompat.CheckSelfPermission(
