@@ -19,8 +19,8 @@ namespace ElementCapture.Droid {
         }
 
         /// <summary>
-        /// Returns the bare filename combined with nothing, or an empty string, if the folder
-        /// lookup throws, so callers get a path either way.
+        /// Returns the filename's path in the app's local data folder, creating the folder if needed;
+        /// if the folder lookup throws, an empty string, and if creating the folder throws, the folder alone.
         /// </summary>
         public string GetLocalFilePath(string filename) {
             string path = "";
