@@ -107,7 +107,7 @@ namespace BarcodeScanner.Views {
 
         // This method sets the top text in the scanner view.
         public void SetTopText(string text) {
-            BSOv.TopText = text;
+            BarcodeScannerOverlay.TopText = text;
         }
 
         private void ZXingDefaultOverlay_ZoomChanged(Slider sender, EventArgs e) {
