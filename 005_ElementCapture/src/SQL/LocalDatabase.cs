@@ -176,12 +176,12 @@ namespace ElementCapture.SQL
             DbState.Cancel = false;
 
             //Get all lementels for project
-            var projectList = DoGetLoopElements("", Id, OrderTypeEnum.none);
+            var loopElements = DoGetLoopElements("", Id, OrderTypeEnum.none);
             // The child lookup returns null when cancelled, and in that case the project row is
             // kept below.
-            if(projectList != null)
+            if(loopElements != null)
             {
-                foreach (var project in projectList)
+                foreach (var loopElement in loopElements)
                 {
                     // Stopping here leaves the project and its remaining loop elements in place,
                     // with only some children removed.
@@ -190,7 +190,7 @@ namespace ElementCapture.SQL
                         DbState.IsBusy = false;
                         return;
                     }
-                    DoDeleteLoopElement(project.Id);
+                    DoDeleteLoopElement(loopElement.Id);
                 }
             }
             // Children are removed first so no loop element or info row is left pointing at a
@@ -559,8 +559,8 @@ namespace ElementCapture.SQL
         /// <summary>
         /// Saves a Loop element
         /// </summary>
-        /// <param name="project"></param>
-        public bool SaveLoopElement(LoopElementModel project)
+        /// <param name="loopElement"></param>
+        public bool SaveLoopElement(LoopElementModel loopElement)
         {
             if (DbState.IsBusy)
             {
@@ -571,7 +571,7 @@ namespace ElementCapture.SQL
             DbState.IsBusy = true;
             DbState.Cancel = false;
 
-            database.InsertOrReplace(project);
+            database.InsertOrReplace(loopElement);
 
             DbState.IsBusy = false;
             return true;
@@ -638,14 +638,14 @@ namespace ElementCapture.SQL
                 // Elements is replaced rather than added to, so calling this twice does not list
                 // the same infos twice.
                 loopElement.Elements = new System.Collections.ObjectModel.ObservableCollection<LoopElementInfoModel>();
-                List<LoopElementInfoModel> loops = GetLoopElementInfos(loopElement.Id);
-                foreach (var loop in loops)
+                List<LoopElementInfoModel> elementInfos = GetLoopElementInfos(loopElement.Id);
+                foreach (var elementInfo in elementInfos)
                 {
                     if (DbState.Cancel) //Person is trying to go away
                     {
                         return null;
                     }
-                    loopElement.Elements.Add(loop);
+                    loopElement.Elements.Add(elementInfo);
                 }
             }
 
@@ -749,8 +749,8 @@ namespace ElementCapture.SQL
         /// <summary>
         /// Saves a loop element info to the database
         /// </summary>
-        /// <param name="project">Loop Element Info</param>
-        public bool SaveLoopElementInfo(LoopElementInfoModel project)
+        /// <param name="loopElementInfo">Loop Element Info</param>
+        public bool SaveLoopElementInfo(LoopElementInfoModel loopElementInfo)
         {
             if (DbState.IsBusy)
             {
@@ -761,7 +761,7 @@ namespace ElementCapture.SQL
             DbState.IsBusy = true;
             DbState.Cancel = false;
 
-            database.InsertOrReplace(project);
+            database.InsertOrReplace(loopElementInfo);
 
             DbState.IsBusy = false;
             return true;
@@ -791,10 +791,10 @@ namespace ElementCapture.SQL
             DbState.IsBusy = true;
             DbState.Cancel = false;
 
-            List<LoopElementInfoModel> loopElements = GetLoopElementInfos(loopElementId);
-            if (loopElements != null)
+            List<LoopElementInfoModel> infoElements = GetLoopElementInfos(loopElementId);
+            if (infoElements != null)
             {
-                foreach (var element in loopElements)
+                foreach (var element in infoElements)
                 {
                     // Unlike DoDeleteLoopElement, this loop does not check Cancel, so every info
                     // row for the loop element is removed.
