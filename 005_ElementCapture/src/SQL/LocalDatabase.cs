@@ -400,8 +400,7 @@ namespace ElementCapture.SQL
         {
             // The items are changed in place, so the caller's list gets the same first-element
             // values.
-            List<LoopElementModel> returnList = list;
-            foreach (var item in returnList)
+            foreach (var item in list)
             {
                 if (DbState.Cancel) //Person is trying to go away
                 {
@@ -435,7 +434,7 @@ namespace ElementCapture.SQL
             }
             else
             {
-                return returnList;
+                return list;
             }
         }
 
