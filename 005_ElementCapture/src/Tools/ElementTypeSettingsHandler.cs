@@ -142,9 +142,9 @@ namespace ElementCapture.Tools
             foreach (var itemElem in elementList)
             {
                 bool found = false;
-                foreach (var itemJson in positions)
+                foreach (var position in positions)
                 {
-                    if (itemElem.RelPos == itemJson.RelPos)
+                    if (itemElem.RelPos == position.RelPos)
                     {
                         found = true;
                     }
@@ -288,11 +288,11 @@ namespace ElementCapture.Tools
             ObservableCollection<ElementTypeSelectorModel> list = new ObservableCollection<ElementTypeSelectorModel>();
             if (positionList.Positions != null)
             {
-                foreach (var positions in positionList.Positions)
+                foreach (var position in positionList.Positions)
                 {
-                    if (positions.RelPos == relPos)
+                    if (position.RelPos == relPos)
                     {
-                        foreach (var etype in positions.ElementTypes)
+                        foreach (var etype in position.ElementTypes)
                         {
                             ElementTypeSelectorModel model = new ElementTypeSelectorModel();
                             model.HasSubNumber = etype.HasSubNumber;
@@ -340,9 +340,9 @@ namespace ElementCapture.Tools
         /// without those characters. The prefix mode considers only entries with a Name. When
         /// several entries match, the longest Id wins, so "ab12" beats "ab1".
         /// </summary>
-        private static ModulType GetModulTypeSetting(string ModulType, bool ExactMatch)
+        private static ModulType GetModulTypeSetting(string typeName, bool ExactMatch)
         {
-            string mtype = ModulType.Replace(" ", "").Replace("-", "").Replace(".", "").Replace(",", "").ToLower();
+            string mtype = typeName.Replace(" ", "").Replace("-", "").Replace(".", "").Replace(",", "").ToLower();
            
             List< ModulType> settings = new List<ModulType>();
             if (ExactMatch)
@@ -356,14 +356,14 @@ namespace ElementCapture.Tools
 
             if (settings != null && settings.Count > 0)
             {
-                int l = 0;
+                int longestIdLength = 0;
                 ModulType modul = new ModulType();
                 foreach (var item in settings)
                 {
                     // A strict '>' keeps the first of equal-length Ids.
-                    if(item.Id.Length > l)
+                    if(item.Id.Length > longestIdLength)
                     {
-                        l = item.Id.Length;
+                        longestIdLength = item.Id.Length;
                         modul = item;
                     }
                 }
@@ -397,16 +397,16 @@ namespace ElementCapture.Tools
         {
             ElementType model = new ElementType();
 
-            ModulType modulT = GetModulTypeSetting(ModuleType, true);
-            if (modulT == null)
-                modulT = GetModulTypeSetting(ModuleType, false);
+            ModulType modulType = GetModulTypeSetting(ModuleType, true);
+            if (modulType == null)
+                modulType = GetModulTypeSetting(ModuleType, false);
 
-            if (modulT != null)
+            if (modulType != null)
             {
-                var positions = modulT.PositionLists.Where(x => x.Function == modulFunction).ToList();
-                if (positions != null && positions.Count > 0)
+                var positionLists = modulType.PositionLists.Where(x => x.Function == modulFunction).ToList();
+                if (positionLists != null && positionLists.Count > 0)
                 {
-                    PositionList positionList = positions.FirstOrDefault();
+                    PositionList positionList = positionLists.FirstOrDefault();
                     if (positionList != null)
                     {
                         var relPositions = positionList.Positions.Where(x => x.RelPos == relPos).ToList();
