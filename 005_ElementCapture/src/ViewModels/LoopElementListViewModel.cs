@@ -99,16 +99,15 @@ namespace ElementCapture.ViewModels
             {
                 UnsubscribeSaveLoopItem();
 
-                var _item = item;
                 // The old element infos are deleted before the new ones are saved, so a changed
                 // element list leaves no stale rows behind.
-                await LoopElementInfoDataStore.DeleteItemsAsync(_item.Id);
-                await LoopDataStore.SaveItemAsync(_item);
-                foreach (var element in _item.Elements)
+                await LoopElementInfoDataStore.DeleteItemsAsync(item.Id);
+                await LoopDataStore.SaveItemAsync(item);
+                foreach (var element in item.Elements)
                 {
                     // Each info is linked to the loop element id after the element is saved, so
                     // the id is known even for a new entry.
-                    element.LoopElementId = _item.Id;
+                    element.LoopElementId = item.Id;
                     await LoopElementInfoDataStore.SaveItemAsync(element);
                 }
                 LoadItemsCommand.Execute(null);
@@ -287,7 +286,6 @@ namespace ElementCapture.ViewModels
             // Analyzing is paused so the same code is not handled twice while the database is
             // queried.
             barcodeScanner.BarcodeScannerVM.IsAnalyzing = false;
-            string barcode = codeData;
 
             // The torch state is remembered so it can be switched back on when scanning resumes
             // after a duplicate.
@@ -298,7 +296,7 @@ namespace ElementCapture.ViewModels
             barcodeScanner.SetTopText("");
 
             Tools.BarcodeChecker barcodeChecker = new Tools.BarcodeChecker();
-            var loopElementData = barcodeChecker.GetData(barcode);
+            var loopElementData = barcodeChecker.GetData(codeData);
             LoopElementModel loopElementScanned = AddLoopElementData(loopElementData);
 
             if (loopElementScanned != null)
@@ -330,9 +328,7 @@ namespace ElementCapture.ViewModels
                 }
                 else
                 {
-                    loopElementScanned = GetPreviousData(loopElementScanned);
-
-                    return loopElementScanned;
+                    return GetPreviousData(loopElementScanned);
                 }
             }
             else
@@ -356,9 +352,7 @@ namespace ElementCapture.ViewModels
             loopElement.ProjectId = Project.Id;
             loopElement.Elements = new ObservableCollection<LoopElementInfoModel>();
 
-            loopElement = Tools.ElementTypeSettingsHandler.AddElementListEntries(loopElement, Project.SwVersion == SWVersionEnum.Version1 ? true : false);    
-
-            return loopElement;
+            return Tools.ElementTypeSettingsHandler.AddElementListEntries(loopElement, Project.SwVersion == SWVersionEnum.Version1);
         }
 
         /// <summary>

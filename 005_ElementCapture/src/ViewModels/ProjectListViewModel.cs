@@ -89,8 +89,7 @@ namespace ElementCapture.ViewModels
                     await Task.Delay(50);
                 if (!SQL.DbState.IsBusy)
                 {
-                    var _item = item;
-                    await ProjectDataStore.SaveItemAsync(_item);
+                    await ProjectDataStore.SaveItemAsync(item);
                     LoadItemsCommand.Execute(null);
                 }
             });
@@ -106,8 +105,7 @@ namespace ElementCapture.ViewModels
                     await Task.Delay(50);
                 if (!SQL.DbState.IsBusy)
                 {
-                    var _item = item;
-                    await ProjectDataStore.SaveItemAsync(_item);
+                    await ProjectDataStore.SaveItemAsync(item);
                     LoadItemsCommand.Execute(null);
                 }
             });
