@@ -60,7 +60,7 @@ namespace ElementCapture.Views
             // Clearing the selection lets the same row be tapped again later.
             LoopElementListView.SelectedItem = null;
             loopElementListViewM.SubscribeSaveLoopItem();
-            bool isVersion2 = loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2 ? true : false;
+            bool isVersion2 = loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2;
 
             await Navigation.PushAsync(new NewLoopElementPage(Item, true, isVersion2));
         }
@@ -71,7 +71,7 @@ namespace ElementCapture.Views
                 manualAddPage = new ManualAddLoopElementPage();
             }
 
-            manualAddPage.Init(loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2 ? true : false);
+            manualAddPage.Init(loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2);
             loopElementListViewM.SubscribeMessagesManualAddElement(manualAddPage);
             Navigation.PushAsync(manualAddPage);
 
@@ -106,7 +106,7 @@ namespace ElementCapture.Views
                 // view model.
                 loopElementListViewM.SubscribePeviousInfo();
                 loopElementListViewM.SubscribeSaveLoopItem();
-                bool isVersion2 = loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2 ? true : false;
+                bool isVersion2 = loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2;
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -122,7 +122,7 @@ namespace ElementCapture.Views
             if (loopElement != null)
             {
                 loopElementListViewM.SubscribeSaveLoopItem();
-                bool isVersion2 = loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2 ? true : false;
+                bool isVersion2 = loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2;
 
                 LoopElementListView.SelectedItem = null;
                 await Navigation.PushAsync(new NewLoopElementPage(loopElement, true, isVersion2));
