@@ -370,13 +370,13 @@ namespace ElementCapture.ViewModels
                     loopElement.Elements[0].ElementNumber = previousLoopElement.Elements[0].ElementNumber;
                     if (!string.IsNullOrEmpty(previousLoopElement.Elements[0].SubElementNumber))
                     {
-                        int previousSubNumerInt = 0;
-                        if (int.TryParse(previousLoopElement.Elements[0].SubElementNumber, out previousSubNumerInt))
+                        int previousSubNumber = 0;
+                        if (int.TryParse(previousLoopElement.Elements[0].SubElementNumber, out previousSubNumber))
                         {
-                            previousSubNumerInt += 1;
-                            if (previousSubNumerInt <= Tools.DataValidator.MAX_SUBELEMENTNOVALUE)
+                            previousSubNumber += 1;
+                            if (previousSubNumber <= Tools.DataValidator.MAX_SUBELEMENTNOVALUE)
                             {
-                                loopElement.Elements[0].SubElementNumber = previousSubNumerInt.ToString();
+                                loopElement.Elements[0].SubElementNumber = previousSubNumber.ToString();
                             }
                         }
                     }
@@ -386,18 +386,18 @@ namespace ElementCapture.ViewModels
             return loopElement;
         }
 
-        public void SubscribePeviousInfo()
+        public void SubscribePreviousInfo()
         {
             // The handler unsubscribes itself, so it catches only the next previous-info message.
             MessagingCenter.Subscribe<Views.NewLoopElementPage, LoopElementModel>(this, "SavePreviousInfo", (obj, item) =>
             {
-                UnsubscribePeviousInfo();
+                UnsubscribePreviousInfo();
 
                 previousLoopElement = item;
             });
         }
 
-        public void UnsubscribePeviousInfo()
+        public void UnsubscribePreviousInfo()
         {
             MessagingCenter.Unsubscribe<Views.NewLoopElementPage, LoopElementModel>(this, "SavePreviousInfo");
         }
@@ -442,7 +442,7 @@ namespace ElementCapture.ViewModels
                     // previous-info messages are not missed.
                     MessagingCenter.Unsubscribe<Views.ManualAddLoopElementPage, ManualAddLoopElementViewModel>(obj, "ManualAddElement");
 
-                    SubscribePeviousInfo();
+                    SubscribePreviousInfo();
                     SubscribeSaveLoopItem();
 
                     bool isVersion2 = item.IsVersion2;

@@ -104,7 +104,7 @@ namespace ElementCapture.Views
             {
                 // Subscriptions are made before the edit page opens so its messages reach this
                 // view model.
-                loopElementListViewM.SubscribePeviousInfo();
+                loopElementListViewM.SubscribePreviousInfo();
                 loopElementListViewM.SubscribeSaveLoopItem();
                 bool isVersion2 = loopElementListViewM.Project.SwVersion == SWVersionEnum.Version2;
 
