@@ -87,7 +87,7 @@ namespace ElementCapture.Views
                         // Element numbers must lie in 1..65534; the final true argument is passed
                         // by both entry handlers too, so all calls here use the same rule for
                         // ElementNumber.
-                        if (!DataValidator.ValidNumber(item.ElementNumber, 1, 65534, true))
+                        if (!DataValidator.ValidNumber(item.ElementNumber, DataValidator.MIN_ELEMENTNOVALUE, DataValidator.MAX_ELEMENTNOVALUE, true))
                         {
                             ValidNumber = false;
                         }
@@ -104,7 +104,7 @@ namespace ElementCapture.Views
                                     ValidSubNumber = false;
                                 }
                             }
-                            else if (!DataValidator.ValidNumber(item.SubElementNumber, 1, 63, false))
+                            else if (!DataValidator.ValidNumber(item.SubElementNumber, DataValidator.MIN_SUBELEMENTNOVALUE, DataValidator.MAX_SUBELEMENTNOVALUE, false))
                             {
                                 ValidSubNumber = false;
                             }
@@ -218,7 +218,7 @@ namespace ElementCapture.Views
                 var parent = entry.Parent;
                 LoopElementDetailsVM.SetFocus(parent, "SubElementNumberEntry");
             }
-            SetValidValue(entry, value, 1, 65534, e.OldTextValue);
+            SetValidValue(entry, value, DataValidator.MIN_ELEMENTNOVALUE, DataValidator.MAX_ELEMENTNOVALUE, e.OldTextValue);
         }
 
         private void ElementNumberEntry_Completed(object sender, System.EventArgs e)
@@ -232,7 +232,7 @@ namespace ElementCapture.Views
             Entry entry = sender as Entry;
             string value = e.NewTextValue;
             Helper.RemoveSpecialChars(value, out value);
-            SetValidValue(entry, value, 1, 63, e.OldTextValue);
+            SetValidValue(entry, value, DataValidator.MIN_SUBELEMENTNOVALUE, DataValidator.MAX_SUBELEMENTNOVALUE, e.OldTextValue);
         }
 
         /// <summary>
