@@ -268,8 +268,7 @@ namespace ElementCapture.Views
             {
                 try
                 {
-                    object o = button.CommandParameter;
-                    LoopElementInfoModel data = o as LoopElementInfoModel;
+                    LoopElementInfoModel data = button.CommandParameter as LoopElementInfoModel;
                     if (data != null && data.ElementTypeSelectorList != null && data.ElementTypeSelectorList.Count > 0)
                     {
                         System.Collections.Generic.List<string> options = new System.Collections.Generic.List<string>();
@@ -309,8 +308,7 @@ namespace ElementCapture.Views
             {
                 try
                 {
-                    object o = button.CommandParameter;
-                    NewLoopElementViewModel data = o as NewLoopElementViewModel;
+                    NewLoopElementViewModel data = button.CommandParameter as NewLoopElementViewModel;
                     if (data != null && data.LoopElement.ModulFunctionSelectorList != null && data.LoopElement.ModulFunctionSelectorList.Count > 0)
                     {
                         System.Collections.Generic.List<string> options = new System.Collections.Generic.List<string>();

@@ -142,8 +142,7 @@ namespace ElementCapture.Views {
             var btn = sender as Button;
             if (btn.CommandParameter is object) {
                 try {
-                    var param = btn.CommandParameter;
-                    var data = param as ViewModels.NewProjectViewModel;
+                    var data = btn.CommandParameter as ViewModels.NewProjectViewModel;
                     if (data is object && this.ProjectDetailsVM.SwVersions is object && this.ProjectDetailsVM.SwVersions.Count > 0) {
                         var transitems = new List<string>();
                         foreach (var item in data.SwVersions) {
