@@ -76,9 +76,9 @@ namespace IntegralScan.Settings.Views
                 {
                     // change theme
                     if (settingsViewM.SettingsM.ThemeModeDark)
-                        App.ChangeTheme("dark");
+                        App.ChangeTheme(App.THEME_DARK);
                     else
-                        App.ChangeTheme("light");
+                        App.ChangeTheme(App.THEME_LIGHT);
 
                     // Keeps the cache in step so the theme is applied once per change.
                     themeModeDark = settingsViewM.SettingsM.ThemeModeDark;
