@@ -152,7 +152,7 @@ namespace IntegralScan
             // The OS theme is queried on every platform, but it is applied only on Android.
             Theme theme = DependencyService.Get<IEnvironment>().GetOperatingSystemTheme();
 
-            if (Device.RuntimePlatform == @"Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 switch (theme)
                 {
