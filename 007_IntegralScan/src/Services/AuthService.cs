@@ -39,7 +39,7 @@ namespace IntegralScan.Services
         /// Copies the offline choice from the handler into settings and saves before sending the
         /// app event.
         /// </summary>
-        static void Auth_IsAuthenticatedChanged(object cd, EventArgs e)
+        static void Auth_IsAuthenticatedChanged(object sender, EventArgs e)
         {
             if (authData.OfflinePreference)
             {
