@@ -13,7 +13,7 @@ namespace IntegralScan.Views
     {
         public ListView ListView;
 
-        int tabbedTitleCounter = 0;
+        int tappedTitleCounter = 0;
 
         public MainPageMaster()
         {
@@ -36,10 +36,10 @@ namespace IntegralScan.Views
         {
             // Taps are counted with no time limit, so any three taps on the heading toggle the
             // setting, however far apart they are.
-            tabbedTitleCounter++;
-            if(tabbedTitleCounter >= 3)
+            tappedTitleCounter++;
+            if(tappedTitleCounter >= 3)
             {
-                tabbedTitleCounter = 0;
+                tappedTitleCounter = 0;
                 SettingsService.Settings.EnablePreviewFeatures = !SettingsService.Settings.EnablePreviewFeatures;
                 SettingsService.SaveSettings();
 
