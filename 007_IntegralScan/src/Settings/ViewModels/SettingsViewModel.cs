@@ -5,8 +5,7 @@ using Xamarin.Forms;
 namespace IntegralScan.Settings.ViewModels
 {
     /// <summary>
-    /// Binds the settings page; the shown code never writes IsOnline, so its value comes from
-    /// whoever uses this view model.
+    /// Binds the settings page; IsOnline is set by the page that uses this view model.
     /// </summary>
     public class SettingsViewModel : ViewModelBase
     {
