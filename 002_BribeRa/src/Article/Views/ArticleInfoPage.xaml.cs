@@ -108,10 +108,10 @@ namespace BribeRa.Article.Views
         void BarcodeScanner_OnScanned(object sender, OnScanEventArgs e)
         {
             // Instanz für Barcode-Überprüfung erstellen
-            BarcodeChecker barcodePlausibiliyTest = new BarcodeChecker();
+            BarcodeChecker barcodePlausibilityTest = new BarcodeChecker();
 
             // zu analysierenden Barcode übergeben und ermittelten Wert sichern
-            string articleNumber = barcodePlausibiliyTest.GetArticleNumber(e.ScanResult);
+            string articleNumber = barcodePlausibilityTest.GetArticleNumber(e.ScanResult);
 
             // zurück navigieren
             Device.BeginInvokeOnMainThread(async () =>
