@@ -20,7 +20,7 @@ namespace BribeRa.Article.ViewModels
         public ArticleInfoDetailPageViewModel()
         {
             LoadArticleDataCommand = new Xamarin.Forms.Command<string>(
-                async (string articleNumber) => await ExecuteLoadArticleDataCommand(articleNumber)
+                async (string articleId) => await ExecuteLoadArticleDataCommand(articleId)
             );
 
             StartDocumentLinkCommand = new Xamarin.Forms.Command<string>(

@@ -16,7 +16,7 @@ namespace BribeRa.Article.ViewModels
         public ArticleInfoPageViewModel()
         {
             LoadArticleDataCommand = new Xamarin.Forms.Command<string>(
-                async (string articleNumber) => await ExecuteLoadArticleDataCommand(articleNumber)
+                async (string query) => await ExecuteLoadArticleDataCommand(query)
             );
         }
 
