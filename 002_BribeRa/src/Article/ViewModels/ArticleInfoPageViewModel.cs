@@ -108,9 +108,9 @@ namespace BribeRa.Article.ViewModels
                     articleService = new ArticleService(AuthToken);
                 }
 
-                ArticleModel articlem = new ArticleModel();
+                ArticleModel articles = new ArticleModel();
                 string authError = "";
-                articlem = articleService.ReadArticles(searchString, out authError);
+                articles = articleService.ReadArticles(searchString, out authError);
 
                 if(!string.IsNullOrEmpty(authError) && articlePage != null)
                 {
@@ -126,9 +126,9 @@ namespace BribeRa.Article.ViewModels
                     // one empties the list, and ListCount follows it.
                     ArticleList.Clear();
 
-                    if (articlem.ArticleData != null)
+                    if (articles.ArticleData != null)
                     {
-                        foreach (ArticleDataModel article in articlem.ArticleData)
+                        foreach (ArticleDataModel article in articles.ArticleData)
                         {
                             ArticleList.Add(article);
                         }
