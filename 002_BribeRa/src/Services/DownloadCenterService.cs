@@ -18,7 +18,7 @@ namespace BribeRa.Services
     /// </summary>
     public string DownloadDocumentById(string id, out string fileName)
     {
-      string localFileName="";
+      string localFilePath="";
       fileName = "";
       string address = String.Format(ENDPOINT_GET_DOCUMENT_BY_ID, id);
       IProxyInfoProvider proxyInfo = DependencyService.Get<IProxyInfoProvider>();
@@ -33,10 +33,10 @@ namespace BribeRa.Services
       if (!String.IsNullOrEmpty(fileName))
       {
         string errLog;
-        localFileName = DependencyService.Get<IFileHandler>().GetLocalFilePath(fileName);
+        localFilePath = DependencyService.Get<IFileHandler>().GetLocalFilePath(fileName);
         // A failed copy throws with its error text, so no path to a missing or partial file is
         // returned.
-        if (!utils.CopyStreamToFile((System.IO.MemoryStream)response.Data, localFileName, DateTime.Now, out errLog))
+        if (!utils.CopyStreamToFile((System.IO.MemoryStream)response.Data, localFilePath, DateTime.Now, out errLog))
         {
           client.Dispose();
           throw new System.IO.IOException(errLog);
@@ -44,7 +44,7 @@ namespace BribeRa.Services
       }
       client.Dispose();
 
-      return localFileName;
+      return localFilePath;
     }
 
     private static string GetPlainFileName(string name)
