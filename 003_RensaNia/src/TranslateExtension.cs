@@ -24,15 +24,15 @@ namespace RensaNia
                 return null;
 
             ResourceManager resmgr = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
-            string BUFF = Text;
+            string translation = Text;
             try
             {
                 // The resource manager falls back from a regional culture to its parent, so for
                 // example "de-DE" finds the neutral "de" resources.
-                BUFF = resmgr.GetString(Text, CultureInfo.CurrentCulture);
-                if (string.IsNullOrEmpty(BUFF))
+                translation = resmgr.GetString(Text, CultureInfo.CurrentCulture);
+                if (string.IsNullOrEmpty(translation))
                 {
-                    BUFF = Text;
+                    translation = Text;
                 }
             }
             catch (Exception e)
@@ -40,7 +40,7 @@ namespace RensaNia
                 Console.WriteLine("Error Translation: {0}", e.Message);
             }
 
-            return BUFF;
+            return translation;
         }
     }
 }
