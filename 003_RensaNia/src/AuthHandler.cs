@@ -298,13 +298,11 @@ namespace RensaNia
 
             MessagingCenter.Unsubscribe<LoginPage, UserDataModel>(this, "DoLogin");
             // Logins über den Login Dialog
-            MessagingCenter.Subscribe<LoginPage, UserDataModel>(this, "DoLogin", async (obj, item) =>
+            MessagingCenter.Subscribe<LoginPage, UserDataModel>(this, "DoLogin", async (obj, loginUserData) =>
             {
                 // One-shot subscription: one submit per subscription. It is attached again by the
                 // error path.
                 MessagingCenter.Unsubscribe<LoginPage, UserDataModel>(this, "DoLogin");
-
-                var loginUserData = item as UserDataModel;
 
                 // Cancelling leaves the user unauthenticated and forgets the page. A later DoLogin
                 // creates a new one.
@@ -349,10 +347,8 @@ namespace RensaNia
             // "DoLogin" message does not reach this subscription.
             MessagingCenter.Unsubscribe<AuthHandler, UserDataModel>(this, "DoLogin");
             // Login mit gespeicherten Zugangsdaten
-            MessagingCenter.Subscribe<AuthHandler, UserDataModel>(this, "DoLogin", async (obj, item) =>
+            MessagingCenter.Subscribe<AuthHandler, UserDataModel>(this, "DoLogin", async (obj, loginUserData) =>
             {
-                var loginUserData = item as UserDataModel;
-
                 UserName = loginUserData.User;
 
                 await Task.Run(async () => await auths.DoLogin(loginUserData.User, loginUserData.Password));
@@ -396,11 +392,9 @@ namespace RensaNia
         {
             MessagingCenter.Unsubscribe<TwoFactorView, UserDataModel>(this, "DoTFALogin");
             // Login über den Zwei-Faktor Dialog
-            MessagingCenter.Subscribe<TwoFactorView, UserDataModel>(this, "DoTFALogin", async (obj, item) =>
+            MessagingCenter.Subscribe<TwoFactorView, UserDataModel>(this, "DoTFALogin", async (obj, loginUserData) =>
             {
                 tfaPage.SetIsBusy(true);
-
-                var loginUserData = item as UserDataModel;
 
                 await Task.Run(() => auths.TFALogin(loginUserData.TfaCode));
             });
