@@ -416,9 +416,7 @@ namespace RensaNia.Services
 
         private CookieContainer GetCookiesFromDisk()
         {
-            var retCookies = CookieService.ReadCookiesFromDisk(cookieFile);
-
-            return retCookies;
+            return CookieService.ReadCookiesFromDisk(cookieFile);
         }
 
         private void WriteCookiesToDisk(CookieContainer cookies)
