@@ -212,14 +212,14 @@ namespace RensaNia.Services
             }
             catch (Exception e)
             {
-                var authArgs2 = new LoginEventArgs();
+                var errorArgs = new LoginEventArgs();
                 var emsg = e.Message;
                 // The inner exception usually carries the real cause when an awaited task is
                 // unwrapped via Result.
                 if (e.InnerException != null) emsg = e.InnerException.Message;
-                authArgs2.ErrorMessage = Resources.ErrorTFA + " (" + emsg + ")";
+                errorArgs.ErrorMessage = Resources.ErrorTFA + " (" + emsg + ")";
                 s2api.Dispose();
-                DoTFAError(authArgs2);
+                DoTFAError(errorArgs);
                 return;
             }
 
