@@ -18,7 +18,7 @@ namespace RensaNia.Services
     public class AuthenticationService : WebServiceBase
     {
         /// <summary>
-        /// Nothing in the shown code sets or reads this flag.
+        /// Nothing sets or reads this flag.
         /// </summary>
         private bool LoginRunning = false;
 
