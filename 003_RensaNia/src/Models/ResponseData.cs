@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace RensaNia.Models
 {
-    using System;
-    using System.Net;
-    using System.Net.Http.Headers;
-    using System.Collections.Generic;
-
-
     /// <summary>
     /// Wraps one server reply. Until set, the status is InternalServerError, the message empty and
     /// data and cookies null, so an unfilled reply reads as a failure.

@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 
 namespace RensaNia.Models
 {
-    using System.Runtime.Serialization;
     /// <summary>
     /// Serialized with the JSON key "tfaCode"; renaming the member breaks the wire name.
     /// </summary>

@@ -7,8 +7,6 @@ namespace RensaNia.Models
     
     using Services;
 
-    using RensaNia.ViewModels;
-
     
     /// <summary>
     /// Login form state; every setter goes through SetProperty so bound views get change notices.
