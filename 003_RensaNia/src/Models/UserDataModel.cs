@@ -53,7 +53,7 @@ namespace RensaNia.Models
                 SetProperty(ref errorText, value);
                 // Keeps the error label in step with the text: null or empty hides it, any other
                 // text shows it.
-                ShowErrorText = string.IsNullOrEmpty(value) ? false : true;
+                ShowErrorText = !string.IsNullOrEmpty(value);
             }
         }
 
