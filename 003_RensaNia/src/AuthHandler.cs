@@ -199,7 +199,7 @@ namespace RensaNia
             return result;
         }
 
-        private void Auths_TFAError(object cd, LoginEventArgs e)
+        private void Auths_TFAError(object sender, LoginEventArgs e)
         {
             if (tfaPage != null)
             {
@@ -213,7 +213,7 @@ namespace RensaNia
         }
 
 
-        private void Auths_LoggedIn(object cd, LoginEventArgs e)
+        private void Auths_LoggedIn(object sender, LoginEventArgs e)
         {
             // Drop the login page subscription so a late message from it cannot start a second
             // login.
@@ -232,7 +232,7 @@ namespace RensaNia
             LoginIsRunning = false;
         }
 
-        private void Auths_LoginError(object cd, LoginEventArgs e)
+        private void Auths_LoginError(object sender, LoginEventArgs e)
         {
             LoginIsRunning = false;
 
@@ -259,7 +259,7 @@ namespace RensaNia
             DoIsAuthenticatedChanged(new EventArgs());
         }
 
-        private void Auths_TokenReaded(object cd, LoginEventArgs e)
+        private void Auths_TokenReaded(object sender, LoginEventArgs e)
         {
             LoginIsRunning = false;
             MessagingCenter.Unsubscribe<TwoFactorView, UserDataModel>(this, "DoTFALogin");
@@ -359,7 +359,7 @@ namespace RensaNia
             });
         }
 
-        private void Auths_TFAneeded(object cd, LoginEventArgs e)
+        private void Auths_TFAneeded(object sender, LoginEventArgs e)
         {
             if (loginPage != null)
             {
@@ -401,7 +401,7 @@ namespace RensaNia
         }
 
 
-        public delegate void IsAuthenticatedChangedHandler(object cd, EventArgs e);
+        public delegate void IsAuthenticatedChangedHandler(object sender, EventArgs e);
         public event IsAuthenticatedChangedHandler IsAuthenticatedChanged;
 
         private void DoIsAuthenticatedChanged(EventArgs e)

@@ -22,7 +22,7 @@ namespace RensaNia.Services
         /// </summary>
         private bool LoginRunning = false;
 
-        public delegate void TFAneededHandler(object cd, LoginEventArgs e);
+        public delegate void TFAneededHandler(object sender, LoginEventArgs e);
 
         public event TFAneededHandler TFAneeded;
 
@@ -33,7 +33,7 @@ namespace RensaNia.Services
                 TFAneeded(this, e);
             }
         }
-        public delegate void TokenReadedHandler(object cd, LoginEventArgs e);
+        public delegate void TokenReadedHandler(object sender, LoginEventArgs e);
 
         public event TokenReadedHandler TokenReaded;
 
@@ -45,7 +45,7 @@ namespace RensaNia.Services
             }
         }
 
-        public delegate void LoginErrorHandler(object cd, LoginEventArgs e);
+        public delegate void LoginErrorHandler(object sender, LoginEventArgs e);
 
         public event LoginErrorHandler LoginError;
         private void DoLoginError(LoginEventArgs e)
@@ -56,7 +56,7 @@ namespace RensaNia.Services
             }
         }
 
-        public delegate void TFAErrorHandler(object cd, LoginEventArgs e);
+        public delegate void TFAErrorHandler(object sender, LoginEventArgs e);
 
         public event TFAErrorHandler TFAError;
         private void DoTFAError(LoginEventArgs e)
@@ -66,7 +66,7 @@ namespace RensaNia.Services
                 TFAError(this, e);
             }
         }
-        public delegate void LoggedInHandler(object cd, LoginEventArgs e);
+        public delegate void LoggedInHandler(object sender, LoginEventArgs e);
 
         public event LoggedInHandler LoggedIn;
         private void DoLoggedIn(LoginEventArgs e)
